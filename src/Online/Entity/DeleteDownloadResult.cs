@@ -1,0 +1,6 @@
+namespace Zenvodor.XQuest1.Online.Entity
+{
+	public class DeleteDownloadResult : BaseResult
+	{
+	}
+}
