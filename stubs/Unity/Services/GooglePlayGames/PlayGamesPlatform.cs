@@ -1,0 +1,102 @@
+// Stand-in for the Google Play Games plugin's GooglePlayGames.PlayGamesPlatform: a social platform that hands every
+// call on to the local Social stand-in (UnityEngine.Social's local platform); Activate makes it the active platform.
+using System;
+using GooglePlayGames.BasicApi;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+namespace GooglePlayGames
+{
+    /// <summary>The Play Games social platform, backed here by the local platform.</summary>
+    public class PlayGamesPlatform : ISocialPlatform
+    {
+        private static PlayGamesPlatform instance;
+
+        private PlayGamesPlatform(PlayGamesClientConfiguration configuration)
+        {
+            Configuration = configuration;
+        }
+
+        /// <summary>Whether the platform writes debug log lines.</summary>
+        public static bool DebugLogEnabled { get; set; }
+
+        /// <summary>The platform instance; made with a default configuration when not initialized.</summary>
+        public static PlayGamesPlatform Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    instance = new PlayGamesPlatform(new PlayGamesClientConfiguration.Builder().Build());
+                }
+                return instance;
+            }
+        }
+
+        /// <summary>The configuration the instance was made with.</summary>
+        public PlayGamesClientConfiguration Configuration { get; private set; }
+
+        /// <summary>Makes the instance with the configuration; later calls are ignored, as the plugin does.</summary>
+        public static void InitializeInstance(PlayGamesClientConfiguration configuration)
+        {
+            if (instance != null)
+            {
+                Log("already initialized, ignoring InitializeInstance");
+                return;
+            }
+            instance = new PlayGamesPlatform(configuration);
+        }
+
+        /// <summary>Makes this platform the active social platform (Social.Active).</summary>
+        public static PlayGamesPlatform Activate()
+        {
+            Social.Active = Instance;
+            Log("activated as the social platform");
+            return Instance;
+        }
+
+        /// <summary>The signed-in user (the local platform's user).</summary>
+        public ILocalUser localUser
+        {
+            get { return Social.LocalPlatform.localUser; }
+        }
+
+        /// <summary>Reports a score through the local platform.</summary>
+        public void ReportScore(long score, string board, Action<bool> callback)
+        {
+            Social.LocalPlatform.ReportScore(score, board, callback);
+        }
+
+        /// <summary>Creates a leaderboard of the local platform.</summary>
+        public ILeaderboard CreateLeaderboard()
+        {
+            return Social.LocalPlatform.CreateLeaderboard();
+        }
+
+        /// <summary>Loads user profiles through the local platform.</summary>
+        public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback)
+        {
+            Social.LocalPlatform.LoadUsers(userIDs, callback);
+        }
+
+        /// <summary>There is no Play Games UI here; logs the request.</summary>
+        public void ShowAchievementsUI()
+        {
+            Social.LocalPlatform.ShowAchievementsUI();
+        }
+
+        /// <summary>There is no Play Games UI here; logs the request.</summary>
+        public void ShowLeaderboardUI(string leaderboardId)
+        {
+            ServicesLog.Write("PlayGames", "ShowLeaderboardUI(" + leaderboardId + "): no Play Games UI here");
+        }
+
+        private static void Log(string message)
+        {
+            if (DebugLogEnabled)
+            {
+                ServicesLog.Write("PlayGames", message);
+            }
+        }
+    }
+}
