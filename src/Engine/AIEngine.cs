@@ -7,7 +7,6 @@ using Zenvodor.XQuest1.Common;
 using Zenvodor.XQuest1.Common.Storage;
 using Zenvodor.XQuest1.Domain.Cards;
 using Zenvodor.XQuest1.Domain.Status;
-using Zenvodor.XQuest1.Domain.Status.Log;
 using Zenvodor.XQuest1.Items;
 using Zenvodor.XQuest1.Domain;
 using Zenvodor.XQuest1.Items.Domain;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Zenvodor.XQuest1.Common;
-using Zenvodor.XQuest1.Common.XQConsts;
+using static Zenvodor.XQuest1.Common.XQConsts;
 using Zenvodor.XQuest1.Domain.Cards;
 using Zenvodor.XQuest1.Engine.Language;
 using Zenvodor.XQuest1.Items;

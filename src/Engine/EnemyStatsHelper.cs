@@ -2,7 +2,6 @@ using System.Text;
 using Zenvodor.XQuest1.Items;
 using Zenvodor.XQuest1.Domain.Cards;
 using Zenvodor.XQuest1.Common;
-using Zenvodor.XQuest1.Domain.Map;
 using Zenvodor.XQuest1.Engine.Language;
 
 namespace Zenvodor.XQuest1.Engine

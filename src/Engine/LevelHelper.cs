@@ -3,17 +3,13 @@ using System.IO;
 
 using UnityEngine;
 
-using Zenvodor.XQuest1.Objects;
 using Zenvodor.XQuest1.Common;
 using Zenvodor.XQuest1.Items;
-using Zenvodor.XQuest1.Domain.Items;
 using Zenvodor.XQuest1.Domain.Cards;
 using Zenvodor.XQuest1.Domain.Quest;
 using Zenvodor.XQuest1.Engine.Autogen;
-using Zenvodor.XQuest1.Gui;
 using Zenvodor.XQuest1.Domain;
 using Zenvodor.XQuest1.Platforms;
-using Zenvodor.XQuest1.LevelEditor;
 
 
 namespace Zenvodor.XQuest1.Engine

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Zenvodor.XQuest1.Common;
-using Zenvodor.XQuest1.Domain.Battle;
 using Zenvodor.XQuest1.Domain.Cards;
 using Zenvodor.XQuest1.Domain.Quest;
 using Zenvodor.XQuest1.Engine;

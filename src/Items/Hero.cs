@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Zenvodor.XQuest1.Common;
-using Zenvodor.XQuest1.Common.XQConsts;
+using static Zenvodor.XQuest1.Common.XQConsts;
 using Zenvodor.XQuest1.Domain.Cards;
 using Zenvodor.XQuest1.Domain.Common;
-using Zenvodor.XQuest1.Domain.Battle;
 using Zenvodor.XQuest1.Domain.Status;
 using Zenvodor.XQuest1.Domain.Quest;
 using Zenvodor.XQuest1.Engine;
@@ -15,8 +14,6 @@ using Zenvodor.XQuest1.Engine.Language;
 using XmlType = System.Xml.Serialization.XmlTypeAttribute;
 using XmlInclude = System.Xml.Serialization.XmlIncludeAttribute;
 using System.Xml.Serialization;
-using ExitGames.Client.Photon.LoadBalancing;
-using CodeStage.AntiCheat.ObscuredTypes;
 using Newtonsoft.Json;
 
 namespace Zenvodor.XQuest1.Items

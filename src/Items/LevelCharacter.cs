@@ -11,7 +11,6 @@ using Assets.Scripts.Engine;
 using Zenvodor.XQuest1.Engine.Achievements;
 using System.Xml.Serialization;
 using Newtonsoft.Json.Converters;
-using Zenvodor.XQuest1.Common.Lang;
 using static Zenvodor.XQuest1.Common.XQConsts;
 
 

@@ -2,7 +2,7 @@ using System;
 using Newtonsoft.Json;
 using System.Xml.Serialization;
 using Zenvodor.XQuest1.Common;
-using Zenvodor.XQuest1.Common.XQConsts;
+using static Zenvodor.XQuest1.Common.XQConsts;
 using Zenvodor.XQuest1.Domain.Quest;
 using Zenvodor.XQuest1.Engine;
 using Zenvodor.XQuest1.Items;

@@ -229,7 +229,7 @@ namespace Zenvodor.XQuest1.Panels
 
         private bool IsInventoryVisible()
         {
-            if (this.IsPlaying && this._isPlayerTurn && this.SelectedChar1 != null && this.SelectedChar1.IsHero && this.SelectedChar1.Status == CharacterStatuses.Alive && !this.SelectedChar1.IsTransformed)
+            if (this.IsPlaying && this._isPlayerTurn && this.SelectedChar1 != null && this.SelectedChar1.IsHero && this.SelectedChar1.Status == XQConsts.CharStatuses.Normal && !this.SelectedChar1.IsTransformed)
             {
                 return true;
             }
@@ -247,7 +247,7 @@ namespace Zenvodor.XQuest1.Panels
 
         private bool IsCastSpellVisible()
         {
-            if (this.IsPlaying && this._isPlayerTurn && this.SelectedChar1 != null && this.SelectedChar1.IsHero && this.SelectedChar1.Status == CharacterStatuses.Alive && this.SelectedChar1.HasAttackOrSearchActions() && this.SelectedChar1.HasCastableSpells(false))
+            if (this.IsPlaying && this._isPlayerTurn && this.SelectedChar1 != null && this.SelectedChar1.IsHero && this.SelectedChar1.Status == XQConsts.CharStatuses.Normal && this.SelectedChar1.HasAttackOrSearchActions() && this.SelectedChar1.HasCastableSpells(false))
             {
                 return true;
             }
@@ -256,7 +256,7 @@ namespace Zenvodor.XQuest1.Panels
 
         private bool IsSearchVisible()
         {
-            if (this.IsPlaying && this._isPlayerTurn && this.SelectedChar1 != null && this.SelectedChar1.IsHero && this.SelectedChar1.Status == CharacterStatuses.Alive && !this.SelectedChar1.IsTransformed && GameScene.Instance.level.IsSearchSecretsOrTreasuresAllowed(this.SelectedChar1) && this.SelectedChar1.HasAttackOrSearchActions())
+            if (this.IsPlaying && this._isPlayerTurn && this.SelectedChar1 != null && this.SelectedChar1.IsHero && this.SelectedChar1.Status == XQConsts.CharStatuses.Normal && !this.SelectedChar1.IsTransformed && GameScene.Instance.level.IsSearchSecretsOrTreasuresAllowed(this.SelectedChar1) && this.SelectedChar1.HasAttackOrSearchActions())
             {
                 return true;
             }

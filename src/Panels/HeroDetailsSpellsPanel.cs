@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Zenvodor.XQuest1.Domain.Cards;
+using Zenvodor.XQuest1.Common;
 using Zenvodor.XQuest1.Engine;
 using Zenvodor.XQuest1.Items;
 using UnityEngine;

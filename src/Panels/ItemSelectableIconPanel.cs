@@ -1,6 +1,7 @@
 using System;
 using Zenvodor.XQuest1.Domain.Cards;
 using Zenvodor.XQuest1.Common;
+using Assets.Scripts.Engine;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,7 +5,6 @@ using Assets.Scripts.Engine;
 using Zenvodor.XQuest1.Common;
 using Zenvodor.XQuest1.Engine.Language;
 using Zenvodor.XQuest1.Domain.QuestSystem;
-using Zenvodor.XQuest1.Utilities.Extensions;
 using Zenvodor.XQuest1.Domain.Status;
 
 namespace Zenvodor.XQuest1.Panels

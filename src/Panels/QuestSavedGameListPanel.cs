@@ -6,7 +6,6 @@ using Zenvodor.XQuest1.Common;
 using Zenvodor.XQuest1.Engine.Language;
 using Zenvodor.XQuest1.Domain.QuestSystem;
 using Zenvodor.XQuest1.Domain.Status;
-using Zenvodor.XQuest1.Utilities.Extensions;
 
 namespace Zenvodor.XQuest1.Panels
 {	

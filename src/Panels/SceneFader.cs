@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Engine;
 using Zenvodor.XQuest1.Common;
-using Zenvodor.XQuest1.PlayEngine;
 using Zenvodor.XQuest1.Domain.QuestSystem;
 
 namespace Zenvodor.XQuest1.Panels

@@ -4,7 +4,6 @@ namespace Zenvodor.XQuest1.Scenes
     using Zenvodor.XQuest1.Common;
     using Zenvodor.XQuest1.Controls;
     using Zenvodor.XQuest1.Domain.Cards;
-    using Zenvodor.XQuest1.Domain.Items;
     using Zenvodor.XQuest1.Items;
     using Zenvodor.XQuest1.Panels;
     using System;

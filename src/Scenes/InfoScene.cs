@@ -1,6 +1,7 @@
 namespace Zenvodor.XQuest1.Scenes
 {
     using Zenvodor.XQuest1.Common;
+    using Zenvodor.XQuest1.Panels;
     using Zenvodor.XQuest1.Engine.Language;
     using System;
     using UnityEngine;

@@ -212,7 +212,7 @@ namespace Zenvodor.XQuest1.Scenes
                     ret = PurchaseProcessingResult.Complete;
 
                     XQContext.IAPPurchased(e.purchasedProduct.definition.id);
-                    Achievements.AchievementContext.IAPPurchased();
+                    Engine.Achievements.AchievementContext.IAPPurchased();
 
                     // Only one alert at a time; if a dialog is already open the message is
                     // skipped.

@@ -7,7 +7,6 @@ using Zenvodor.XQuest1.Engine;
 using Zenvodor.XQuest1.Panels;
 using Zenvodor.XQuest1.Online;
 using Zenvodor.XQuest1.Engine.Language;
-using Zenvodor.XQuest1.Domain.Keyboard;
 using Zenvodor.XQuest1.Online.Entity;
 using Zenvodor.XQuest1.Online.Parser;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Assets.Scripts.Engine;
 using Zenvodor.XQuest1.Common;
-using Zenvodor.XQuest1.Common.Localization;
 using Zenvodor.XQuest1.Controls;
 using Zenvodor.XQuest1.Domain.Quest;
 using Zenvodor.XQuest1.Engine;

@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using Zenvodor.XQuest1.Common;
 using Zenvodor.XQuest1.Engine;
-using Zenvodor.XQuest1.Domain.Enums;
 using UnityEngine;
 using Zenvodor.XQuest1.Engine.Language;
 using Newtonsoft.Json;

@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using Zenvodor.XQuest1.Common;
 using Zenvodor.XQuest1.Engine;
 using Zenvodor.XQuest1.Items;
-using Zenvodor.XQuest1.Domain.Enums;
 using Zenvodor.XQuest1.Engine.Language;
 using Newtonsoft.Json;
 

@@ -4,10 +4,8 @@ using UnityEngine;
 using Zenvodor.XQuest1.Common;
 using Zenvodor.XQuest1.Domain;
 using Zenvodor.XQuest1.Domain.Cards;
-using Zenvodor.XQuest1.Domain.Factories;
 using Zenvodor.XQuest1.Domain.Status;
 using Zenvodor.XQuest1.Common.Storage;
-using Zenvodor.XQuest1.Domain.Status.Log;
 using Zenvodor.XQuest1.Items;
 
 namespace Zenvodor.XQuest1.Engine.Achievements

@@ -140,18 +140,18 @@ namespace Zenvodor.XQuest1.Engine.Autogen
 
             for (int r = 0; r < this.options.MaxRow; r++)
             {
-                List<MapItem> row = new List<MapItem>();
+                List<MapItem> mapRow = new List<MapItem>();
                 for (int c = 0; c < this.options.MaxCol; c++)
                 {
                     // Odd columns are flagged IsHSep and odd rows IsVSep, so every cell knows
                     // whether it sits between tiles. A cell at (1,1) is both.
-                    row.Add(new MapItem()
+                    mapRow.Add(new MapItem()
                     {
                         IsHSep = (c % 2 == 0) == false,
                         IsVSep = (r % 2 == 0) == false
                     });
                 }
-                MapItems.Add(row);
+                MapItems.Add(mapRow);
             }
 
             int firstCol = 7;

@@ -1,6 +1,6 @@
 using System;
 using System.Globalization;
-using Zenvodor.XQuest1.Common.XQConsts;
+using static Zenvodor.XQuest1.Common.XQConsts;
 using Object = System.Object;
 
 namespace Zenvodor.XQuest1.Online.Entity

@@ -1,0 +1,47 @@
+using Newtonsoft.Json;
+
+namespace Zenvodor.XQuest1.Common
+{
+    /// <summary>
+    /// JSON conversion and deep copy for the game's data objects. Objects held through a base
+    /// type (for example the GameCardItem and GameCardEquipment entries of a List&lt;GameCard&gt;)
+    /// are written with a "$type" entry, so they come back as the same concrete types.
+    /// </summary>
+    public static class ObjectHelper<T>
+    {
+        /// <summary>
+        /// Shared settings: concrete types are recorded only where the declared type differs from
+        /// the runtime type, so plain data (and hand-written level files) stays plain JSON.
+        /// </summary>
+        private static readonly JsonSerializerSettings settings = new JsonSerializerSettings
+        {
+            TypeNameHandling = TypeNameHandling.Auto
+        };
+
+        /// <summary>
+        /// Converts the object to a JSON string.
+        /// </summary>
+        public static string JSonSerialize(T obj)
+        {
+            return JsonConvert.SerializeObject(obj, typeof(T), settings);
+        }
+
+        /// <summary>
+        /// Builds an object from a JSON string; enum values may be given as numbers or names.
+        /// </summary>
+        public static T JSonDeserialize(string json)
+        {
+            return JsonConvert.DeserializeObject<T>(json, settings);
+        }
+
+        /// <summary>
+        /// Deep copy through a JSON round trip: only serialized members are copied, so fields
+        /// marked JsonIgnore come back at their defaults and must be rebuilt by the caller
+        /// (Init / InitAfterLoad).
+        /// </summary>
+        public static T Clone(T obj)
+        {
+            return JSonDeserialize(JSonSerialize(obj));
+        }
+    }
+}
