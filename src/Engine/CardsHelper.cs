@@ -364,7 +364,7 @@ namespace Zenvodor.XQuest1.Engine
 
         /// <summary>
         /// Maps a reward id to its special weapon. Any id other than 100, 200, 300 or 400 is logged
-        /// and falls back to WeaponDefBarbarian, so callers always get a value.
+        /// and gives EquipCardTypes.unknown, which callers test for.
         /// </summary>
         public static EquipCardTypes GetSpecialCardType(int specialCardId)
         {
@@ -392,7 +392,7 @@ namespace Zenvodor.XQuest1.Engine
                 UnityEngine.Debug.LogError("Error: " + ex);
             }
             LogHelper.LogDebug("ERROR SPECIAL CARD ID NOT FOUND: " + specialCardId);
-            return EquipCardTypes.WeaponDefBarbarian;
+            return EquipCardTypes.unknown;
         }
 
         public static GameCardSpell GetReturnToNormalSpell()

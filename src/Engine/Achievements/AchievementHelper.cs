@@ -56,7 +56,7 @@ namespace Zenvodor.XQuest1.Engine.Achievements
 			// num counts the unlocked entries already moved to the front, so the next unlocked
 			// entry is inserted at index num.
 			int num = 0;
-			for (int i = 1; i < list.Count; i++)
+			for (int i = 0; i < list.Count; i++)
 			{
 				if (list[i].IsAchieved)
 				{
@@ -65,9 +65,6 @@ namespace Zenvodor.XQuest1.Engine.Achievements
 					// one place right. The entry now at i has already been seen.
 					list.RemoveAt(i);
 					list.Insert(num, item);
-					// Steps back so the loop's i++ lands on the entry that followed the moved one.
-					// It would otherwise be skipped.
-					i--;
 					num++;
 					// Stops once every slot is taken by a moved entry, since nothing is left to
 					// move.
