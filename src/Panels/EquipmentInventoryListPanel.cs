@@ -122,7 +122,7 @@ namespace Zenvodor.XQuest1.Panels
                     if (equippedItem == null || idx != 0)
                         detailsMode = XQConsts.ItemDetailsModes.HeroManagementSelectable;
                     else
-                        detailsMode = XQConsts.ItemDetailsModes.HeroManagementEquippedSelected;
+                        detailsMode = XQConsts.ItemDetailsModes.HeroManagementEquipped;
 
                     cardDetailsPanel.SetCurrentMode(detailsMode, this.mode);
 

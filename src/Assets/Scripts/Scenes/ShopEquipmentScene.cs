@@ -143,7 +143,7 @@ namespace Assets.Scripts.Scenes
             // decides between buying and selling from currentTab alone.
             var mode = XQConsts.ItemDetailsModes.MarketSell;
             if (currentTab == ShopEquipmentTabs.Buy)
-                mode = XQConsts.ItemDetailsModes.MarketBuy;
+                mode = XQConsts.ItemDetailsModes.MarketPurchase;
 
             detailsPanel.SetCurrentMode(mode, XQConsts.HeroesModes.Quest);
             detailsPanel.SetCurrentItem(item, itemIdx);
