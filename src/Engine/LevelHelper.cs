@@ -579,14 +579,14 @@ namespace Zenvodor.XQuest1.Engine
                 squares[sepRow][sepCol].IsVisibleToHeroes);
         }
         /// <summary>
-        /// A separator counts as open when it is empty, of unknown type, or a secret door that has
-        /// already been searched.
+        /// A separator counts as open when it is empty, of unknown type, a door (a secret door turns
+        /// into one once found), or a secret door that has already been searched.
         /// </summary>
         public static bool IsEmptySeparatorItem(LevelItem item)
         {
             var ReallysAreNotItems = true;
 
-            return item == null || item.ItemType == XQConsts.LevelItemTypes.unknown ||
+            return item == null || item.ItemType == XQConsts.LevelItemTypes.unknown || item.ItemType == XQConsts.LevelItemTypes.door ||
                 item.ItemType == XQConsts.LevelItemTypes.secretDoor && item.HasBeenSearched == ReallysAreNotItems;
                  
 

@@ -2730,7 +2730,7 @@ namespace Zenvodor.XQuest1.Items
                     }
                 }
                 // se è in un corridoio le visibili sono quelle lungo il corridoio
-                else if (Squares[row][col].Tile.TileType == XQConsts.LevelTileTypes.corridor)
+                else if (Squares[row][col].Tile.TileType == XQConsts.LevelTileTypes.path)
                 {
                     // In a corridor, visibility is traced through four quadrants, one for each
                     // sign of row and column step.
@@ -4336,7 +4336,7 @@ namespace Zenvodor.XQuest1.Items
                 }
             }
             // gestione bersaglio singolo
-            else if (spell.Area == GameCardSpell.SpellAreas.Target)
+            else if (spell.Area == GameCardSpell.SpellAreas.Single)
             {
                 if (target != null)
                 {

@@ -2001,7 +2001,7 @@ namespace Zenvodor.XQuest1.Items
             }
             GameCardItem clone = ObjectHelper<GameCardItem>.Clone(item);
             clone.Init();
-            ItemEffects.Add(item);
+            ItemEffects.Add(clone);
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace Zenvodor.XQuest1.Engine.Handlers
             }
             else if (item.IncreaseGold > 0)
             {
-                targetChar.IncreasePlayerGold(targetChar, item.IncreaseGold);
+                targetChar.IncreasePlayerGold(targetChar, item.IncreaseGold, 0f);
                 // Gold found is reported to the achievements with the raw item amount.
                 AchievementContext.GoldFound(item.IncreaseGold);
             }

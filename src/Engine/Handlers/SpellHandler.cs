@@ -38,7 +38,7 @@ namespace Zenvodor.XQuest1.Engine.Handlers
         {
             SpellHandlerDiceResult diceResult = null;
 
-            if (spell.Length == GameCardSpell.SpellLengths.Instant)
+            if (spell.Length == GameCardSpell.SpellLengths.Immediate)
             {
                 if (spell.Effect.DirectDamageDices > 0)
                 {
@@ -176,7 +176,7 @@ namespace Zenvodor.XQuest1.Engine.Handlers
                     this.IsAllowedMoreMovements = true;
                 }
             }
-            else if (spell.Length == GameCardSpell.SpellLengths.Instant)
+            else if (spell.Length == GameCardSpell.SpellLengths.Immediate)
             {
                 // Direct damage for every target char
                 if (spell.Effect.DirectDamageDices > 0)
@@ -253,7 +253,7 @@ namespace Zenvodor.XQuest1.Engine.Handlers
                     // Every target character gets healed
                     foreach (var sq in characters)
                     {
-                        sq.Character.IncreaseCurrentHealthPoints(DiceResult);
+                        sq.Character.IncreaseCurrentHealthPoints(DiceResult, true);
                     }
 
                     result = SpellHandlerResults.RollDices;
@@ -262,7 +262,7 @@ namespace Zenvodor.XQuest1.Engine.Handlers
                 {
                     foreach (var sq in characters)
                     {
-                        sq.Character.IncreaseCurrentHealthPoints(spell.Effect.IncreaseLifePointsDirect);
+                        sq.Character.IncreaseCurrentHealthPoints(spell.Effect.IncreaseLifePointsDirect, true);
                     }
                 }
                 else if (spell.Effect.IncreaseAttackActions > 0)
@@ -290,20 +290,20 @@ namespace Zenvodor.XQuest1.Engine.Handlers
 
                     // Passes the names of the creatures that were actually created. A call that
                     // returns an empty name is not included.
-                    level.RemoveEvokedCreatures(caster.CharId, evokedCreaturesNames);
+                    level.RemoveEvokedCreatures(caster.CharId, evokedCreaturesNames, false);
                 }
                 else if (spell.Effect.IncreaseLifePointsDirectEvoked > 0)
                 {
                     // Evoked creatures are specific target like a healing potion spell
                     foreach (var sq in characters)
                     {
-                        sq.Character.IncreaseCurrentHealthPoints(spell.Effect.IncreaseLifePointsDirectEvoked);
+                        sq.Character.IncreaseCurrentHealthPoints(spell.Effect.IncreaseLifePointsDirectEvoked, true);
                     }
                 }
                 else if (spell.Effect.KillEvokedForHPPct > 0)
                 {
-                    // The true argument requests the removal that returns a total HP gain, which
-                    // is used below.
+                    // The true argument (firstOnly) removes only the first evoked creature found;
+                    // the health it had is returned and used below.
                     int totalHPGain = level.RemoveEvokedCreatures(caster.CharId, null, true);
                     if (totalHPGain > 0)
                     {
@@ -321,7 +321,7 @@ namespace Zenvodor.XQuest1.Engine.Handlers
                     {
                         if (target.IsTransformed)
                         {
-                            ((Hero)target).TransformToNormal();
+                            ((Hero)target).TransformToNormal(false);
                         }
                         else
                         {
