@@ -1,0 +1,53 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Zenvodor.XQuest1.Panels
+{
+    /// <summary>
+    /// Base of the plain panels (not windows): null-safe helpers for showing objects, setting texts
+    /// and loading sprites.
+    /// </summary>
+    public class BaseUI : MonoBehaviour
+    {
+        /// <summary>
+        /// Shows or hides the object of a component; a null component is ignored.
+        /// </summary>
+        protected void SetActive(Component component, bool active)
+        {
+            if (component != null)
+            {
+                component.gameObject.SetActive(active);
+            }
+        }
+
+        /// <summary>
+        /// Shows or hides an object; a null object is ignored.
+        /// </summary>
+        protected void SetActive(GameObject gameObj, bool active)
+        {
+            if (gameObj != null)
+            {
+                gameObj.SetActive(active);
+            }
+        }
+
+        /// <summary>
+        /// Sets the text of a label; a null label is ignored.
+        /// </summary>
+        protected void SetText(Text label, string text)
+        {
+            if (label != null)
+            {
+                label.text = text;
+            }
+        }
+
+        /// <summary>
+        /// The sprite at the Resources path (a blank sprite while the art is missing).
+        /// </summary>
+        protected Sprite GetSprite(string path)
+        {
+            return Resources.Load<Sprite>(path);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace UnityEngine.UI
+{
+    /// <summary>
+    /// The equipment card icons.
+    /// </summary>
+    public class EquipmentDatabase : GameCardDatabase
+    {
+    }
+}

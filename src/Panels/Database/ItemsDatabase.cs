@@ -1,0 +1,9 @@
+namespace UnityEngine.UI
+{
+    /// <summary>
+    /// The item card icons.
+    /// </summary>
+    public class ItemsDatabase : GameCardDatabase
+    {
+    }
+}

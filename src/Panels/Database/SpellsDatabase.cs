@@ -1,0 +1,9 @@
+namespace UnityEngine.UI
+{
+    /// <summary>
+    /// The spell card icons.
+    /// </summary>
+    public class SpellsDatabase : GameCardDatabase
+    {
+    }
+}
