@@ -131,8 +131,8 @@ namespace UnityEngine
             var created = new List<GameObject>();
             Component c = root.AddComponentRaw(sceneType);
             Fill(c, root, 0, new List<Type> { sceneType }, created);
-            NotifyBuilt(root);
             foreach (GameObject go in created) go.m_ActiveSelf = true;
+            NotifyBuilt(root);
             root.SetActive(true);
             return root;
         }
@@ -146,12 +146,12 @@ namespace UnityEngine
             Component c = go.AddComponentRaw(type);
             if (c == null) return null;
             Fill(c, go, 1, new List<Type> { type }, created);
+            foreach (GameObject child in created) child.m_ActiveSelf = true;
             if (c is ISceneBuiltHandler h) CallBuilt(h);
             foreach (GameObject child in created)
             {
                 if (child.m_Transform.m_Parent == go.m_Transform) NotifyBuilt(child);
             }
-            foreach (GameObject child in created) child.m_ActiveSelf = true;
             if (go.activeInHierarchy)
             {
                 Lifecycle.Wake(c);
