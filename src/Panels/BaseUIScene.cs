@@ -32,7 +32,7 @@ namespace Zenvodor.XQuest1.Panels
     /// path; it only guarantees that Back from the hub never returns to the quest list.
     /// </para>
     /// </summary>
-    public class BaseUIScene : MonoBehaviour
+    public class BaseUIScene : MonoBehaviour, ISceneBuiltHandler
     {
         /// <summary>
         /// The root screen.
@@ -43,6 +43,16 @@ namespace Zenvodor.XQuest1.Panels
         /// The screen that loads the game scene.
         /// </summary>
         private const string LOADING_GAME_SCENE = "LoadingGameScene";
+
+        /// <summary>
+        /// Spell categories a hero can choose from (the choices of SpellsCategoriesSelectionWindow).
+        /// </summary>
+        private const int SPELL_CATEGORIES_COUNT = 5;
+
+        /// <summary>
+        /// Equipment slots of the heroes screen, one per equipment category.
+        /// </summary>
+        private const int EQUIP_SLOTS_COUNT = 6;
 
         /// <summary>
         /// The screen's fader, if it has one.
@@ -104,6 +114,37 @@ namespace Zenvodor.XQuest1.Panels
             catch (Exception ex)
             {
                 HandleException(ex);
+            }
+        }
+
+        /// <summary>
+        /// Lays out the lists of the screen's data (the scene builder leaves lists empty): a panel
+        /// with its icon per spell category in the category selection, and the equipment slots of
+        /// the heroes screen.
+        /// </summary>
+        void ISceneBuiltHandler.OnSceneBuilt()
+        {
+            foreach (SpellsCategoriesSelectionWindow win in GetComponentsInChildren<SpellsCategoriesSelectionWindow>(true))
+            {
+                var icons = new List<ItemSelectableIconPanel>(win.categoriesIcons);
+                FillSceneList(icons, SPELL_CATEGORIES_COUNT, win.transform, "CategoryPanel");
+                win.categoriesIcons = icons.ToArray();
+                win.categoriesPanels = icons.ConvertAll(icon => icon.transform).ToArray();
+            }
+
+            foreach (HeroDetailsEquipmentPanel panel in GetComponentsInChildren<HeroDetailsEquipmentPanel>(true))
+            {
+                FillSceneList(panel.equippedItemsPanels, EQUIP_SLOTS_COUNT, panel.transform, "EquipSlot");
+            }
+        }
+
+        private static void FillSceneList<T>(List<T> list, int count, Transform parent, string name) where T : Component
+        {
+            for (int i = list.Count; i < count; i++)
+            {
+                GameObject child = GameObject.CreatePlaceholder(name + i);
+                child.transform.SetParent(parent, false);
+                list.Add(child.GetComponent<T>());
             }
         }
 

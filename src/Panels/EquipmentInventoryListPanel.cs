@@ -120,7 +120,7 @@ namespace Zenvodor.XQuest1.Panels
                     // Only slot 0, and only when an item is actually equipped, is shown as
                     // equipped; every other slot can be selected.
                     if (equippedItem == null || idx != 0)
-                        detailsMode = XQConsts.ItemDetailsModes.HeroManagementSelectable;
+                        detailsMode = XQConsts.ItemDetailsModes.HeroManagementInventory;
                     else
                         detailsMode = XQConsts.ItemDetailsModes.HeroManagementEquipped;
 

@@ -112,9 +112,9 @@ namespace Zenvodor.XQuest1.Scenes
         {
             try
             {
-                // Saving happens only from the main menu; in a game the data belongs to the
+                // Saving happens outside a game (the quest hub); in a game the data belongs to the
                 // running dungeon.
-                if (this.mode == XQConsts.HeroesModes.MainMenu)
+                if (this.mode != XQConsts.HeroesModes.Game)
                 {
                     XQContext.SaveCurrentSlot();
                 }

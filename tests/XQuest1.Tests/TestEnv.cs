@@ -6,6 +6,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Zenvodor.XQuest1.Common;
 using Zenvodor.XQuest1.Online;
+using Zenvodor.XQuest1.Panels;
 
 // The engine stand-in and the game keep global state: the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -33,6 +34,7 @@ namespace XQuest1.Tests
         protected void Restart(int seed = 1)
         {
             Player.Reset();
+            InputContext.IsEscKeyConsumed = false;
             XQContext.IsInitialized = false;
             XQContext.Slot = null;
             XQContext.TmpQuest = null;
