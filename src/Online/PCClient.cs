@@ -8,7 +8,8 @@ namespace Zenvodor.XQuest1.Online
 	{
 		private static string GetBaseUrl(string page, bool includePlayerId)
 		{
-			string url = PCConsts.SERVER_ADDRESS + page;
+			// XQUEST_SERVER_ADDRESS (e.g. "http://127.0.0.1:8123/") points the client at another quest server.
+			string url = (Environment.GetEnvironmentVariable("XQUEST_SERVER_ADDRESS") ?? PCConsts.SERVER_ADDRESS) + page;
 			url += "?" + PCConsts.STD_PARAM_DEVICEID + "=" + WWW.EscapeURL(PCContext.DeviceId);
 			url += "&" + PCConsts.STD_PARAM_DEVICE_TYPE + "=" + WWW.EscapeURL(PCContext.OsVersion);
 			url += "&" + PCConsts.STD_PARAM_APPVERSION + "=" + PCContext.AppVersionNumber;

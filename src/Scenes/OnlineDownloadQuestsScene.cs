@@ -272,6 +272,8 @@ namespace Zenvodor.XQuest1.Scenes
                         {
                             lastInfoMessage = result.InfoMessage;
                             InfoMessagesStorage.StoreMessage(lastInfoMessage);
+                            // A new message is unread: mark the messages button now, as a stored unread one is.
+                            if (!txtMessagesButton.text.EndsWith(" (!)")) txtMessagesButton.text += " (!)";
                         }
 
                         // Quests are listed only after a successful login.
