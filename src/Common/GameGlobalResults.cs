@@ -1,5 +1,3 @@
-using System;
-using Zenvodor.XQuest1.Common.Storage;
 
 namespace Zenvodor.XQuest1.Common
 {
@@ -17,23 +15,7 @@ namespace Zenvodor.XQuest1.Common
         /// </summary>
         public static GameGlobalResults Load()
         {
-            GameGlobalResults results = null;
-            try
-            {
-                if (StorageEngine.FileExists(PREF_FOLDER, PREF_NAME))
-                {
-                    string data = StorageEngine.ReadFile(PREF_FOLDER, PREF_NAME);
-                    results = ObjectHelper<GameGlobalResults>.JSonDeserialize(data);
-                }
-            }
-            catch (Exception e)
-            {
-                LogHelper.LogDebug("Global Results Load Error: " + e);
-            }
-            if (results == null)
-            {
-                results = new GameGlobalResults();
-            }
+            GameGlobalResults results = ObjectHelper<GameGlobalResults>.LoadFile(PREF_FOLDER, PREF_NAME) ?? new GameGlobalResults();
             return results;
         }
     }

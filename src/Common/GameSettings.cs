@@ -1,7 +1,5 @@
-using System;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
-using Zenvodor.XQuest1.Common.Storage;
 
 namespace Zenvodor.XQuest1.Common
 {
@@ -147,23 +145,7 @@ namespace Zenvodor.XQuest1.Common
         /// </summary>
         public static GameSettings Load()
         {
-            GameSettings settings = null;
-            try
-            {
-                if (StorageEngine.FileExists(PREF_FOLDER, PREF_NAME))
-                {
-                    string data = StorageEngine.ReadFile(PREF_FOLDER, PREF_NAME);
-                    settings = ObjectHelper<GameSettings>.JSonDeserialize(data);
-                }
-            }
-            catch (Exception e)
-            {
-                LogHelper.LogDebug("Settings Load Error: " + e);
-            }
-            if (settings == null)
-            {
-                settings = new GameSettings();
-            }
+            GameSettings settings = ObjectHelper<GameSettings>.LoadFile(PREF_FOLDER, PREF_NAME) ?? new GameSettings();
             return settings;
         }
 
@@ -172,15 +154,7 @@ namespace Zenvodor.XQuest1.Common
         /// </summary>
         public void Save()
         {
-            try
-            {
-                string data = ObjectHelper<GameSettings>.JSonSerialize(this);
-                StorageEngine.WriteFile(PREF_FOLDER, PREF_NAME, data);
-            }
-            catch (Exception e)
-            {
-                LogHelper.LogDebug("Settings Save Error: " + e);
-            }
+            ObjectHelper<GameSettings>.SaveFile(PREF_FOLDER, PREF_NAME, this);
         }
     }
 }

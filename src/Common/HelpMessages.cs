@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Zenvodor.XQuest1.Common.Storage;
 
 namespace Zenvodor.XQuest1.Common
 {
@@ -63,23 +61,7 @@ namespace Zenvodor.XQuest1.Common
         /// </summary>
         public static HelpMessages Load()
         {
-            HelpMessages helpMessages = null;
-            try
-            {
-                if (StorageEngine.FileExists(PREF_FOLDER, PREF_NAME))
-                {
-                    string data = StorageEngine.ReadFile(PREF_FOLDER, PREF_NAME);
-                    helpMessages = ObjectHelper<HelpMessages>.JSonDeserialize(data);
-                }
-            }
-            catch (Exception e)
-            {
-                LogHelper.LogDebug("Help Load Error: " + e);
-            }
-            if (helpMessages == null)
-            {
-                helpMessages = new HelpMessages();
-            }
+            HelpMessages helpMessages = ObjectHelper<HelpMessages>.LoadFile(PREF_FOLDER, PREF_NAME) ?? new HelpMessages();
             if (helpMessages.shownCodes == null)
             {
                 helpMessages.shownCodes = new List<string>();
@@ -92,15 +74,7 @@ namespace Zenvodor.XQuest1.Common
         /// </summary>
         private void Save()
         {
-            try
-            {
-                string data = ObjectHelper<HelpMessages>.JSonSerialize(this);
-                StorageEngine.WriteFile(PREF_FOLDER, PREF_NAME, data);
-            }
-            catch (Exception e)
-            {
-                LogHelper.LogDebug("Help Save Error: " + e);
-            }
+            ObjectHelper<HelpMessages>.SaveFile(PREF_FOLDER, PREF_NAME, this);
         }
     }
 }

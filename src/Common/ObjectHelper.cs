@@ -1,4 +1,6 @@
+using System;
 using Newtonsoft.Json;
+using Zenvodor.XQuest1.Common.Storage;
 
 namespace Zenvodor.XQuest1.Common
 {
@@ -42,6 +44,41 @@ namespace Zenvodor.XQuest1.Common
         public static T Clone(T obj)
         {
             return JSonDeserialize(JSonSerialize(obj));
+        }
+
+        /// <summary>
+        /// Reads the object saved as JSON in a storage file; the default (null) when the file is
+        /// missing or unreadable, the error being logged.
+        /// </summary>
+        public static T LoadFile(string folder, string fileName)
+        {
+            try
+            {
+                if (StorageEngine.FileExists(folder, fileName))
+                {
+                    return JSonDeserialize(StorageEngine.ReadFile(folder, fileName));
+                }
+            }
+            catch (Exception e)
+            {
+                LogHelper.LogDebug("Load Error (" + folder + "/" + fileName + "): " + e);
+            }
+            return default(T);
+        }
+
+        /// <summary>
+        /// Saves the object as JSON in a storage file; a failed write is only logged.
+        /// </summary>
+        public static void SaveFile(string folder, string fileName, T obj)
+        {
+            try
+            {
+                StorageEngine.WriteFile(folder, fileName, JSonSerialize(obj));
+            }
+            catch (Exception e)
+            {
+                LogHelper.LogDebug("Save Error (" + folder + "/" + fileName + "): " + e);
+            }
         }
     }
 }

@@ -1,3 +1,4 @@
+using Assets.Scripts.Engine;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -14,10 +15,7 @@ namespace Zenvodor.XQuest1.Panels
         /// </summary>
         protected void SetActive(Component component, bool active)
         {
-            if (component != null)
-            {
-                component.gameObject.SetActive(active);
-            }
+            UIHelper.SetActive(component, active);
         }
 
         /// <summary>
@@ -25,10 +23,7 @@ namespace Zenvodor.XQuest1.Panels
         /// </summary>
         protected void SetActive(GameObject gameObj, bool active)
         {
-            if (gameObj != null)
-            {
-                gameObj.SetActive(active);
-            }
+            UIHelper.SetActive(gameObj, active);
         }
 
         /// <summary>
@@ -36,10 +31,7 @@ namespace Zenvodor.XQuest1.Panels
         /// </summary>
         protected void SetText(Text label, string text)
         {
-            if (label != null)
-            {
-                label.text = text;
-            }
+            UIHelper.SetText(label, text);
         }
 
         /// <summary>

@@ -387,10 +387,7 @@ namespace Zenvodor.XQuest1.Panels
         /// </summary>
         protected void SetActive(Component component, bool active)
         {
-            if (component != null)
-            {
-                component.gameObject.SetActive(active);
-            }
+            UIHelper.SetActive(component, active);
         }
 
         /// <summary>
@@ -398,10 +395,7 @@ namespace Zenvodor.XQuest1.Panels
         /// </summary>
         protected void SetActive(GameObject gameObj, bool active)
         {
-            if (gameObj != null)
-            {
-                gameObj.SetActive(active);
-            }
+            UIHelper.SetActive(gameObj, active);
         }
 
         /// <summary>
@@ -409,10 +403,7 @@ namespace Zenvodor.XQuest1.Panels
         /// </summary>
         protected void SetText(Text label, string text)
         {
-            if (label != null)
-            {
-                label.text = text;
-            }
+            UIHelper.SetText(label, text);
         }
     }
 }

@@ -1,8 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Zenvodor.XQuest1.Common;
-using Zenvodor.XQuest1.Common.Storage;
 
 namespace Zenvodor.XQuest1.Domain.Status
 {
@@ -56,23 +54,7 @@ namespace Zenvodor.XQuest1.Domain.Status
         /// </summary>
         public static GameSlots Load()
         {
-            GameSlots slots = null;
-            try
-            {
-                if (StorageEngine.FileExists(PREF_FOLDER, PREF_NAME))
-                {
-                    string data = StorageEngine.ReadFile(PREF_FOLDER, PREF_NAME);
-                    slots = ObjectHelper<GameSlots>.JSonDeserialize(data);
-                }
-            }
-            catch (Exception e)
-            {
-                LogHelper.LogDebug("Slots Load Error: " + e);
-            }
-            if (slots == null)
-            {
-                slots = new GameSlots();
-            }
+            GameSlots slots = ObjectHelper<GameSlots>.LoadFile(PREF_FOLDER, PREF_NAME) ?? new GameSlots();
             if (slots.SavedSlotsInfos == null)
             {
                 slots.SavedSlotsInfos = new List<SaveSlotInfo>();
@@ -85,15 +67,7 @@ namespace Zenvodor.XQuest1.Domain.Status
         /// </summary>
         public void Save()
         {
-            try
-            {
-                string data = ObjectHelper<GameSlots>.JSonSerialize(this);
-                StorageEngine.WriteFile(PREF_FOLDER, PREF_NAME, data);
-            }
-            catch (Exception e)
-            {
-                LogHelper.LogDebug("Slots Save Error: " + e);
-            }
+            ObjectHelper<GameSlots>.SaveFile(PREF_FOLDER, PREF_NAME, this);
         }
     }
 }

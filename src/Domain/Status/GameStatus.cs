@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using Zenvodor.XQuest1.Common;
-using Zenvodor.XQuest1.Common.Storage;
 
 namespace Zenvodor.XQuest1.Domain.Status
 {
@@ -42,23 +40,7 @@ namespace Zenvodor.XQuest1.Domain.Status
         /// </summary>
         public static GameStatus Load()
         {
-            GameStatus status = null;
-            try
-            {
-                if (StorageEngine.FileExists(PREF_FOLDER, PREF_NAME))
-                {
-                    string data = StorageEngine.ReadFile(PREF_FOLDER, PREF_NAME);
-                    status = ObjectHelper<GameStatus>.JSonDeserialize(data);
-                }
-            }
-            catch (Exception e)
-            {
-                LogHelper.LogDebug("Game Status Load Error: " + e);
-            }
-            if (status == null)
-            {
-                status = new GameStatus();
-            }
+            GameStatus status = ObjectHelper<GameStatus>.LoadFile(PREF_FOLDER, PREF_NAME) ?? new GameStatus();
             if (status.CompletedQuests == null)
             {
                 status.CompletedQuests = new List<CompletedQuestStatus>();
@@ -71,15 +53,7 @@ namespace Zenvodor.XQuest1.Domain.Status
         /// </summary>
         private void Save()
         {
-            try
-            {
-                string data = ObjectHelper<GameStatus>.JSonSerialize(this);
-                StorageEngine.WriteFile(PREF_FOLDER, PREF_NAME, data);
-            }
-            catch (Exception e)
-            {
-                LogHelper.LogDebug("Game Status Save Error: " + e);
-            }
+            ObjectHelper<GameStatus>.SaveFile(PREF_FOLDER, PREF_NAME, this);
         }
     }
 }

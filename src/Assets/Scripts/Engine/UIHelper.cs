@@ -78,6 +78,39 @@ namespace Assets.Scripts.Engine
         }
 
         /// <summary>
+        /// Shows or hides the object of a component; a null component is ignored.
+        /// </summary>
+        public static void SetActive(Component component, bool active)
+        {
+            if (component != null)
+            {
+                component.gameObject.SetActive(active);
+            }
+        }
+
+        /// <summary>
+        /// Shows or hides an object; a null object is ignored.
+        /// </summary>
+        public static void SetActive(GameObject gameObj, bool active)
+        {
+            if (gameObj != null)
+            {
+                gameObj.SetActive(active);
+            }
+        }
+
+        /// <summary>
+        /// Sets the text of a label; a null label is ignored.
+        /// </summary>
+        public static void SetText(Text label, string text)
+        {
+            if (label != null)
+            {
+                label.text = text;
+            }
+        }
+
+        /// <summary>
         /// Sets the caption (the Text inside) of a button.
         /// </summary>
         public static void SetButtonText(Button button, string text)
