@@ -138,14 +138,25 @@ namespace Zenvodor.XQuest1.Panels
             }
         }
 
-        private static void FillSceneList<T>(List<T> list, int count, Transform parent, string name) where T : Component
+        /// <summary>
+        /// Adds blank children carrying a T to a list of the scene data until it holds count.
+        /// </summary>
+        protected static void FillSceneList<T>(List<T> list, int count, Transform parent, string name) where T : Component
         {
             for (int i = list.Count; i < count; i++)
             {
-                GameObject child = GameObject.CreatePlaceholder(name + i);
-                child.transform.SetParent(parent, false);
-                list.Add(child.GetComponent<T>());
+                list.Add(CreateSceneChild<T>(parent, name + i));
             }
+        }
+
+        /// <summary>
+        /// A blank child object of the scene data carrying a T.
+        /// </summary>
+        protected static T CreateSceneChild<T>(Transform parent, string name) where T : Component
+        {
+            GameObject child = GameObject.CreatePlaceholder(name);
+            child.transform.SetParent(parent, false);
+            return child.GetComponent<T>();
         }
 
         /// <summary>

@@ -2017,25 +2017,10 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
 
     #region Scene Data
 
-    private static void FillSceneList<T>(List<T> list, int count, Transform parent, string name) where T : Component
-    {
-        for (int i = list.Count; i < count; i++)
-        {
-            list.Add(CreateSceneChild<T>(parent, name + i));
-        }
-    }
-
     private static void FillDiceRows(DicePanel panel)
     {
         FillSceneList(panel.Row1Dices, DICE_PER_ROW, panel.transform, "Die1_");
         FillSceneList(panel.Row2Dices, DICE_PER_ROW, panel.transform, "Die2_");
-    }
-
-    private static T CreateSceneChild<T>(Transform parent, string name) where T : Component
-    {
-        GameObject child = GameObject.CreatePlaceholder(name);
-        child.transform.SetParent(parent, false);
-        return child.GetComponent<T>();
     }
 
     #endregion
