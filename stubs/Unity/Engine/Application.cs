@@ -3,8 +3,6 @@
 // writes to stderr (Log lines are silenced by XQUEST_QUIET=1); the screen is a fixed 1280x720.
 using System;
 using System.IO;
-using System.Security.Cryptography;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -49,12 +47,6 @@ namespace UnityEngine
         {
             Console.Error.WriteLine("[OpenURL] " + url);
         }
-
-        /// <summary>Ends the process.</summary>
-        public static void Quit()
-        {
-            Environment.Exit(0);
-        }
     }
 
     /// <summary>The screen: a fixed 1280x720.</summary>
@@ -93,7 +85,6 @@ namespace UnityEngine
         internal static void ResetState()
         {
             s_Level = 2;
-            vSyncCount = 1;
             antiAliasing = 0;
         }
     }
@@ -112,8 +103,7 @@ namespace UnityEngine
                     string id = File.ReadAllText(file).Trim();
                     if (id.Length > 0) return id;
                 }
-                string seed = Environment.MachineName + "|" + Environment.UserName + "|" + Guid.NewGuid();
-                string made = Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(seed))).ToLowerInvariant();
+                string made = Guid.NewGuid().ToString("N");
                 File.WriteAllText(file, made);
                 return made;
             }
@@ -137,11 +127,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             if (!Quiet) Console.Error.WriteLine(message);
-        }
-
-        public static void LogWarning(object message)
-        {
-            Console.Error.WriteLine("Warning: " + message);
         }
 
         public static void LogError(object message)

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's assets and rendering/audio components (no renderer, no sound, no physics):
-// Resources.Load reads Resources/<path>.* beside the program (TextAsset) and answers blank placeholders for other
-// asset types; Sprite/Material/Shader/AudioClip are blank assets; Renderer/Animator/AudioSource/Light/ParticleSystem
-// keep the values set on them; Physics.Linecast hits nothing.
+// Resources.Load(path) reads Resources/<path>.* beside the program as a TextAsset; Resources.Load<T>(path) answers a
+// blank placeholder of T (the game loads only art that way, and no art is shipped); Sprite/Material/Shader/AudioClip
+// are blank assets; Renderer/Animator/AudioSource/Light keep the values set on them; Physics.Linecast hits nothing.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,31 +14,18 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
 
-        /// <summary>
-        /// The asset at Resources/&lt;path&gt;.* : a TextAsset (a .wav/.mp3/.ogg file gives a blank AudioClip);
-        /// null when no such file exists.
-        /// </summary>
+        /// <summary>The file Resources/&lt;path&gt;.* as a TextAsset; null when no such file exists.</summary>
         public static Object Load(string path)
         {
             string file = FindFile(path);
             if (file == null) return null;
-            string ext = Path.GetExtension(file).ToLowerInvariant();
-            if (ext == ".wav" || ext == ".mp3" || ext == ".ogg") return Cached(path, typeof(AudioClip), () => new AudioClip { name = Path.GetFileNameWithoutExtension(file) });
             return Cached(path, typeof(TextAsset), () => new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) });
         }
 
-        /// <summary>A TextAsset from the file (null when missing), or a blank placeholder of any other asset type.</summary>
-        public static Object Load(string path, Type systemTypeInstance)
-        {
-            if (systemTypeInstance == typeof(TextAsset) || systemTypeInstance == typeof(Object)) return Load(path);
-            string name = path.Substring(path.LastIndexOf('/') + 1);
-            return Cached(path, systemTypeInstance, () => SceneBuilder.NewAsset(systemTypeInstance, name));
-        }
-
-        /// <summary>A TextAsset from the file (null when missing), or a blank placeholder of any other asset type.</summary>
+        /// <summary>A blank placeholder asset of the type (a placeholder prefab for GameObject), one per path.</summary>
         public static T Load<T>(string path) where T : Object
         {
-            return Load(path, typeof(T)) as T;
+            return (T)Cached(path, typeof(T), () => SceneBuilder.NewAsset(typeof(T), path.Substring(path.LastIndexOf('/') + 1)));
         }
 
         /// <summary>Nothing to unload; the operation is done at once.</summary>
@@ -57,7 +44,7 @@ namespace UnityEngine
             string key = type.FullName + ":" + path;
             if (s_Cache.TryGetValue(key, out Object o) && !Object.IsNull(o)) return o;
             o = make();
-            if (o != null) s_Cache[key] = o;
+            s_Cache[key] = o;
             return o;
         }
 
@@ -133,27 +120,12 @@ namespace UnityEngine
         internal Material()
         {
         }
-
-        public Material(Shader shader)
-        {
-            this.shader = shader;
-        }
-
-        public Material(Material source)
-        {
-            name = source.name;
-            color = source.color;
-            shader = source.shader;
-        }
     }
 
     /// <summary>Draws an object (nothing is drawn): keeps its material.</summary>
     public class Renderer : Component
     {
         private Material m_Material;
-
-        /// <summary>Whether the object is drawn.</summary>
-        public bool enabled = true;
 
         /// <summary>The material (a blank one is made on first use).</summary>
         public Material material
@@ -172,24 +144,20 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>Plays animation states (no animation runs): keeps the speed and the state played last.</summary>
+    /// <summary>Plays animation states (no animation runs): keeps the speed.</summary>
     public class Animator : Behaviour
     {
         /// <summary>Playback speed.</summary>
         public float speed = 1f;
 
-        internal string m_State;
-
-        /// <summary>Plays a state.</summary>
+        /// <summary>Plays a state (nothing to animate).</summary>
         public void Play(string stateName)
         {
-            m_State = stateName;
         }
 
-        /// <summary>Cross-fades to a state.</summary>
+        /// <summary>Cross-fades to a state (nothing to animate).</summary>
         public void CrossFade(string stateName, float normalizedTransitionDuration)
         {
-            m_State = stateName;
         }
     }
 
@@ -247,9 +215,7 @@ namespace UnityEngine
     /// <summary>Whether queries hit trigger colliders.</summary>
     public enum QueryTriggerInteraction
     {
-        UseGlobal = 0,
         Ignore = 1,
-        Collide = 2,
     }
 
     /// <summary>No physics engine: nothing is ever hit.</summary>
@@ -262,25 +228,19 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Layer names: the built-in ones, then each new name gets the next user layer (8..31).</summary>
+    /// <summary>Layer names: each new name gets the next user layer (8..31).</summary>
     public struct LayerMask
     {
-        private static readonly Dictionary<string, int> s_Layers = new Dictionary<string, int>
-        {
-            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 },
-        };
+        private static readonly Dictionary<string, int> s_Layers = new Dictionary<string, int>();
 
-        /// <summary>The layer index of the name (-1 once all 32 layers are taken).</summary>
+        /// <summary>The layer index of the name (-1 once all 24 user layers are taken).</summary>
         public static int NameToLayer(string layerName)
         {
-            lock (s_Layers)
-            {
-                if (s_Layers.TryGetValue(layerName, out int i)) return i;
-                int next = 8 + s_Layers.Count - 5;
-                if (next > 31) return -1;
-                s_Layers[layerName] = next;
-                return next;
-            }
+            if (s_Layers.TryGetValue(layerName, out int i)) return i;
+            int next = 8 + s_Layers.Count;
+            if (next > 31) return -1;
+            s_Layers[layerName] = next;
+            return next;
         }
     }
 }

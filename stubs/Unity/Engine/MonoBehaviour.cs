@@ -1,9 +1,9 @@
 // Stand-in for the Unity engine's MonoBehaviour, coroutines and Invoke. A coroutine may yield null (or any other
-// value: one frame), WaitForSeconds (game time), a nested IEnumerator, a Coroutine (until it ends), an
-// AsyncOperation (until isDone) or a WWW (the frame waits for the answer). Messages (Awake, OnEnable, Start, Update,
-// LateUpdate, OnDisable, OnDestroy) are found by reflection, private ones and ones in base classes too, as Unity
-// does; an exception thrown by any of them or by a coroutine step is logged with Debug.LogException and the loop
-// goes on. Coroutines stop when their object is deactivated or destroyed.
+// value: one frame), WaitForSeconds (game time), a nested IEnumerator, an AsyncOperation (until isDone) or a WWW
+// (the frame waits for the answer). Messages (Awake, OnEnable, Start, Update, OnDisable, OnDestroy) are found by
+// reflection, private ones and ones in base classes too, as Unity does; an exception thrown by any of them or by a
+// coroutine step is logged with Debug.LogException and the loop goes on. Coroutines stop when their object is
+// deactivated or destroyed; an Invoke due on a destroyed object is dropped.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -47,33 +47,10 @@ namespace UnityEngine
         {
             Invokes.Add(this, methodName, time);
         }
-
-        /// <summary>Cancels every pending Invoke of this behaviour.</summary>
-        public void CancelInvoke()
-        {
-            Invokes.Cancel(this, null);
-        }
-
-        /// <summary>Cancels the pending Invokes of the named method.</summary>
-        public void CancelInvoke(string methodName)
-        {
-            Invokes.Cancel(this, methodName);
-        }
-
-        /// <summary>True while an Invoke of the named method is pending.</summary>
-        public bool IsInvoking(string methodName)
-        {
-            return Invokes.IsPending(this, methodName);
-        }
     }
 
-    /// <summary>Base of the objects a coroutine can yield.</summary>
-    public class YieldInstruction
-    {
-    }
-
-    /// <summary>A running coroutine; yielding it waits until it ends.</summary>
-    public sealed class Coroutine : YieldInstruction
+    /// <summary>A running coroutine (a handle for StopCoroutine).</summary>
+    public sealed class Coroutine
     {
         internal MonoBehaviour m_Owner;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
@@ -88,7 +65,7 @@ namespace UnityEngine
     }
 
     /// <summary>Suspends a coroutine for the given seconds of game time.</summary>
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float m_Seconds;
 
@@ -103,7 +80,7 @@ namespace UnityEngine
     {
         private sealed class Messages
         {
-            public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy;
+            public MethodInfo Awake, OnEnable, Start, Update, OnDisable, OnDestroy;
         }
 
         private static readonly Dictionary<Type, Messages> s_Messages = new Dictionary<Type, Messages>();
@@ -132,7 +109,6 @@ namespace UnityEngine
                     OnEnable = FindMethod(type, "OnEnable"),
                     Start = FindMethod(type, "Start"),
                     Update = FindMethod(type, "Update"),
-                    LateUpdate = FindMethod(type, "LateUpdate"),
                     OnDisable = FindMethod(type, "OnDisable"),
                     OnDestroy = FindMethod(type, "OnDestroy"),
                 };
@@ -189,8 +165,6 @@ namespace UnityEngine
         }
 
         internal static void CallUpdate(MonoBehaviour mb) { Call(mb, Get(mb.GetType()).Update); }
-
-        internal static void CallLateUpdate(MonoBehaviour mb) { Call(mb, Get(mb.GetType()).LateUpdate); }
 
         internal static void CallDestroy(MonoBehaviour mb)
         {
@@ -307,8 +281,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _:
                     return Time.timeAsDouble >= c.m_WaitUntil - 1e-9;
-                case Coroutine other:
-                    return other.m_Done;
                 case AsyncOperation op:
                     return op.isDone;
                 case WWW www:
@@ -331,18 +303,7 @@ namespace UnityEngine
                     Finish(c);
                     continue;
                 }
-                bool ready;
-                try
-                {
-                    ready = Ready(c);
-                }
-                catch (Exception ex)
-                {
-                    Debug.LogException(ex);
-                    Finish(c);
-                    continue;
-                }
-                if (ready) Advance(c);
+                if (Ready(c)) Advance(c);
             }
         }
     }
@@ -365,16 +326,6 @@ namespace UnityEngine
             s_Pending.Add(new Entry { Target = target, Method = method, Due = Time.timeAsDouble + delay, Frame = Time.frameCount });
         }
 
-        internal static void Cancel(MonoBehaviour target, string method)
-        {
-            s_Pending.RemoveAll(e => e.Target == (object)target && (method == null || e.Method == method));
-        }
-
-        internal static bool IsPending(MonoBehaviour target, string method)
-        {
-            return s_Pending.Exists(e => e.Target == (object)target && e.Method == method);
-        }
-
         internal static void Clear()
         {
             s_Pending.Clear();
@@ -384,7 +335,6 @@ namespace UnityEngine
         {
             foreach (Entry e in s_Pending.ToArray())
             {
-                if (!s_Pending.Contains(e)) continue;
                 if (e.Target.m_Destroyed)
                 {
                     s_Pending.Remove(e);

@@ -8,9 +8,9 @@
 //
 // Placeholders: GameObject.CreatePlaceholder(name) makes a blank prefab (an asset outside the scene: never active,
 // no callbacks, kept through scene loads; SetParent into the scene makes it a scene object). A placeholder (and every
-// Instantiate clone of one) answers GetComponent<T>()/GetComponent(Type)/GetComponentInChildren<T>() for a
-// concrete component type T it lacks by adding T, filled like scene data (see SceneBuilder in SceneManager.cs),
-// then OnSceneBuilt, Awake and OnEnable; so a blank prefab acts as the prefab its caller expects.
+// Instantiate clone of one) answers GetComponent<T>()/GetComponentInChildren<T>() for a concrete component type T it
+// lacks by adding T, filled like scene data (see SceneBuilder in SceneManager.cs), then OnSceneBuilt, Awake and
+// OnEnable; so a blank prefab acts as the prefab its caller expects.
 // Objects made by `new GameObject()` don't do this.
 using System;
 using System.Collections.Generic;
@@ -25,7 +25,6 @@ namespace UnityEngine
     public class Object
     {
         internal bool m_Destroyed;
-        internal bool m_DestroyQueued;
         private string m_Name = "";
 
         /// <summary>The object's name.</summary>
@@ -74,22 +73,11 @@ namespace UnityEngine
             return RuntimeHelpers.GetHashCode(this);
         }
 
-        internal Object ShallowClone()
-        {
-            var o = (Object)MemberwiseClone();
-            o.m_Destroyed = false;
-            o.m_DestroyQueued = false;
-            return o;
-        }
-
-        /// <summary>Destroys the object at the end of the current frame (at once when no frame is running).</summary>
-        public static void Destroy(Object obj)
-        {
-            Destroy(obj, 0f);
-        }
-
-        /// <summary>Destroys the object after t seconds of game time (at the end of that frame).</summary>
-        public static void Destroy(Object obj, float t)
+        /// <summary>
+        /// Destroys the object after t seconds of game time (at the end of that frame); t = 0: at the end of the current
+        /// frame, or at once when no frame is running.
+        /// </summary>
+        public static void Destroy(Object obj, float t = 0f)
         {
             if (IsNull(obj)) return;
             if (t > 0f)
@@ -115,28 +103,16 @@ namespace UnityEngine
             root.m_SceneHandle = Scene.DontDestroyOnLoadHandle;
         }
 
-        /// <summary>Clones an object (a GameObject with all its children and components).</summary>
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original, null, false, default(Vector3), default(Quaternion), true);
-        }
-
-        /// <summary>Clones an object (a GameObject with all its children and components).</summary>
+        /// <summary>Clones a GameObject with all its children and components.</summary>
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Clone(original, null, false, default(Vector3), default(Quaternion), true);
+            return (T)(Object)Cloner.Clone((GameObject)(Object)original, false, default(Vector3), default(Quaternion));
         }
 
-        /// <summary>Clones an object and places the clone's root at the given world position and rotation.</summary>
+        /// <summary>Clones a GameObject and places the clone's root at the given world position and rotation.</summary>
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Cloner.Clone(original, null, true, position, rotation, true);
-        }
-
-        /// <summary>Clones an object under a parent, keeping the original's local placement.</summary>
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, false, default(Vector3), default(Quaternion), false);
+            return (T)(Object)Cloner.Clone((GameObject)(Object)original, true, position, rotation);
         }
 
         /// <summary>Finds the first live active component of the type.</summary>
@@ -146,14 +122,13 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : null;
         }
 
-        /// <summary>Finds every live active GameObject or component of the type, in creation order.</summary>
+        /// <summary>Finds every live active component of the type, in the creation order of their GameObjects.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var result = new List<T>();
             foreach (GameObject go in Engine.GameObjects.ToArray())
             {
                 if (go.m_Destroyed || !go.activeInHierarchy) continue;
-                if (go is T g) result.Add(g);
                 foreach (Component c in go.m_Components)
                 {
                     if (c is T t && !c.m_Destroyed) result.Add(t);
@@ -175,11 +150,6 @@ namespace UnityEngine
         internal Transform m_Transform;
 
         /// <summary>Creates an active, empty GameObject at the root of the active scene.</summary>
-        public GameObject() : this("New Game Object")
-        {
-        }
-
-        /// <summary>Creates an active, empty GameObject at the root of the active scene.</summary>
         public GameObject(string name) : this(name, true)
         {
         }
@@ -193,7 +163,6 @@ namespace UnityEngine
             m_Transform.m_GameObject = this;
             m_Components.Add(m_Transform);
             Engine.GameObjects.Add(this);
-            Engine.Roots.Add(this);
         }
 
         /// <summary>
@@ -202,11 +171,6 @@ namespace UnityEngine
         /// concrete T it lacks; Instantiate gives live clones that do the same.
         /// </summary>
         public static GameObject CreatePlaceholder(string name)
-        {
-            return CreateAssetPlaceholder(name);
-        }
-
-        internal static GameObject CreateAssetPlaceholder(string name)
         {
             var go = new GameObject(name);
             go.m_IsPlaceholder = true;
@@ -275,21 +239,14 @@ namespace UnityEngine
         /// <summary>Adds a component of the type (Awake and OnEnable run at once when the object is active).</summary>
         public T AddComponent<T>() where T : Component
         {
-            return (T)AddComponent(typeof(T));
-        }
-
-        /// <summary>Adds a component of the type (Awake and OnEnable run at once when the object is active).</summary>
-        public Component AddComponent(Type componentType)
-        {
-            if (typeof(Transform).IsAssignableFrom(componentType)) return m_Transform;
-            Component c = AddComponentRaw(componentType);
+            Component c = AddComponentRaw(typeof(T));
             if (c != null && activeInHierarchy) Lifecycle.Wake(c);
-            return c;
+            return (T)c;
         }
 
         internal Component AddComponentRaw(Type componentType)
         {
-            if (componentType == null || !SceneBuilder.IsAddable(componentType))
+            if (!SceneBuilder.IsAddable(componentType))
             {
                 Debug.LogError("AddComponent: cannot add " + componentType);
                 return null;
@@ -304,16 +261,9 @@ namespace UnityEngine
         /// <summary>The first component of the type on this object (a placeholder adds a concrete one it lacks).</summary>
         public T GetComponent<T>()
         {
-            object c = GetComponent(typeof(T));
-            return c == null ? default(T) : (T)c;
-        }
-
-        /// <summary>The first component of the type on this object (a placeholder adds a concrete one it lacks).</summary>
-        public Component GetComponent(Type type)
-        {
-            Component found = FindLocal(type);
-            if (found == null && m_IsPlaceholder) found = SceneBuilder.AddToPlaceholder(this, type);
-            return found;
+            Component found = FindLocal(typeof(T));
+            if (found == null && m_IsPlaceholder) found = SceneBuilder.AddToPlaceholder(this, typeof(T));
+            return found == null ? default(T) : (T)(object)found;
         }
 
         internal Component FindLocal(Type type)
@@ -336,14 +286,8 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        /// <summary>The first component of the type here or in active children, depth first.</summary>
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
-        }
-
-        /// <summary>The first component of the type here or in children, depth first.</summary>
-        public T GetComponentInChildren<T>(bool includeInactive)
+        /// <summary>The first component of the type here or in children (active ones unless includeInactive), depth first.</summary>
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
             if (all.Length > 0) return all[0];
@@ -351,14 +295,8 @@ namespace UnityEngine
             return default(T);
         }
 
-        /// <summary>All components of the type here and in active children, depth first.</summary>
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
-        }
-
-        /// <summary>All components of the type here and in children, depth first.</summary>
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        /// <summary>All components of the type here and in children (active ones unless includeInactive), depth first.</summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
             CollectInChildren(this, includeInactive, list);
@@ -377,19 +315,6 @@ namespace UnityEngine
             {
                 CollectInChildren(child.m_GameObject, includeInactive, list);
             }
-        }
-
-        /// <summary>The first component of the type here or in a parent.</summary>
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                foreach (Component c in t.m_GameObject.m_Components)
-                {
-                    if (!c.m_Destroyed && c is T found) return found;
-                }
-            }
-            return default(T);
         }
     }
 
@@ -418,13 +343,22 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
+
+        /// <summary>The first component of the type here or in a parent.</summary>
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = transform; t != null; t = t.m_Parent)
+            {
+                foreach (Component c in t.m_GameObject.m_Components)
+                {
+                    if (!c.m_Destroyed && c is T found) return found;
+                }
+            }
+            return default(T);
+        }
     }
 
     /// <summary>A component that can be enabled or disabled.</summary>
@@ -470,61 +404,30 @@ namespace UnityEngine
     {
         private static readonly object Skip = new object();
 
-        internal static Object Clone(Object original, Transform parent, bool place, Vector3 position, Quaternion rotation, bool worldStays)
+        /// <summary>Clones src; its root goes to position/rotation when place, else to src's world placement.</summary>
+        internal static GameObject Clone(GameObject src, bool place, Vector3 position, Quaternion rotation)
         {
-            if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null)
-            {
-                Object copy = original.ShallowClone();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
+            if (Object.IsNull(src)) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var pairs = new List<KeyValuePair<Component, Component>>();
             GameObject root = CloneTree(src, null, map, pairs);
             root.name = src.name + "(Clone)";
             foreach (KeyValuePair<Component, Component> p in pairs)
             {
-                Type t = p.Key.GetType();
-                foreach (FieldInfo f in SceneBuilder.CloneFields(t))
+                foreach (FieldInfo f in SceneBuilder.CloneFields(p.Key.GetType()))
                 {
                     object v = CopyValue(f.GetValue(p.Key), map, 0);
                     if (v != Skip) f.SetValue(p.Value, v);
                 }
             }
-            if (place)
-            {
-                root.m_Transform.localPosition = position;
-                root.m_Transform.localRotation = rotation;
-            }
-            else if (parent != null)
-            {
-                root.m_Transform.localPosition = src.m_Transform.localPosition;
-                root.m_Transform.localRotation = src.m_Transform.localRotation;
-            }
-            else
-            {
-                root.m_Transform.localPosition = src.m_Transform.position;
-                root.m_Transform.localRotation = src.m_Transform.rotation;
-            }
-            if (parent != null) root.m_Transform.SetParent(parent, worldStays);
+            root.m_Transform.localPosition = place ? position : src.m_Transform.position;
+            root.m_Transform.localRotation = place ? rotation : src.m_Transform.rotation;
             foreach (KeyValuePair<Component, Component> p in pairs)
             {
-                if (p.Value is ISceneBuiltHandler h)
-                {
-                    try
-                    {
-                        h.OnSceneBuilt();
-                    }
-                    catch (Exception ex)
-                    {
-                        Debug.LogException(ex);
-                    }
-                }
+                if (p.Value is ISceneBuiltHandler h) SceneBuilder.CallBuilt(h);
             }
             root.SetActive(src.m_ActiveSelf);
-            return original is GameObject ? root : (Object)map[original];
+            return root;
         }
 
         private static GameObject CloneTree(GameObject src, GameObject parentClone, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
@@ -538,11 +441,7 @@ namespace UnityEngine
             dt.localPosition = st.localPosition;
             dt.localRotation = st.localRotation;
             dt.localScale = st.localScale;
-            if (st is RectTransform sr && dt is RectTransform dr)
-            {
-                dr.sizeDelta = sr.sizeDelta;
-                dr.anchoredPosition = sr.anchoredPosition;
-            }
+            ((RectTransform)dt).sizeDelta = ((RectTransform)st).sizeDelta;
             foreach (Component c in src.m_Components)
             {
                 if (c is Transform || c.m_Destroyed) continue;
@@ -568,9 +467,7 @@ namespace UnityEngine
             if (depth > 8) return Skip;
             if (v is Array a)
             {
-                Type et = t.GetElementType();
-                if (typeof(Delegate).IsAssignableFrom(et)) return Skip;
-                Array copy = Array.CreateInstance(et, a.Length);
+                Array copy = Array.CreateInstance(t.GetElementType(), a.Length);
                 for (int i = 0; i < a.Length; i++)
                 {
                     object e = CopyValue(a.GetValue(i), map, depth + 1);
@@ -580,7 +477,6 @@ namespace UnityEngine
             }
             if (SceneBuilder.IsList(t))
             {
-                if (typeof(Delegate).IsAssignableFrom(t.GetGenericArguments()[0])) return Skip;
                 var copy = (IList)Activator.CreateInstance(t);
                 foreach (object e in (IList)v)
                 {

@@ -19,15 +19,10 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs one frame: Time advances; Start for active behaviours not yet started; Update; coroutines; due Invokes;
-        /// LateUpdate; then the destroy queue and a pending scene load.
+        /// then the destroy queue and a pending scene load.
         /// </summary>
         public static void Step()
         {
-            if (Engine.InFrame)
-            {
-                Debug.LogError("Player.Step called from inside a frame; ignored.");
-                return;
-            }
             Engine.InFrame = true;
             try
             {
@@ -44,10 +39,6 @@ namespace UnityEngine
                 }
                 Coroutines.Tick();
                 Invokes.Tick();
-                foreach (MonoBehaviour mb in Engine.Behaviours.ToArray())
-                {
-                    if (mb.m_Started && mb.isActiveAndEnabled) Lifecycle.CallLateUpdate(mb);
-                }
                 Engine.ProcessDestroyQueue();
                 Engine.Compact();
                 Input.EndFrame();
@@ -66,19 +57,8 @@ namespace UnityEngine
         public static void Reset()
         {
             Engine.InFrame = false;
-            foreach (GameObject go in Engine.Roots.ToArray())
-            {
-                try
-                {
-                    Engine.DestroyNow(go);
-                }
-                catch (Exception ex)
-                {
-                    Debug.LogException(ex);
-                }
-            }
+            foreach (GameObject go in Engine.RootObjects()) Engine.DestroyNow(go);
             Engine.GameObjects.Clear();
-            Engine.Roots.Clear();
             Engine.Behaviours.Clear();
             Engine.ClearDestroyQueue();
             Coroutines.Active.Clear();
@@ -88,7 +68,6 @@ namespace UnityEngine
             Input.ResetState();
             QualitySettings.ResetState();
             Resources.ClearCache();
-            Application.targetFrameRate = -1;
         }
 
         /// <summary>Every live GameObject (scene objects, DontDestroyOnLoad ones and loaded assets), in creation order.</summary>
@@ -103,14 +82,17 @@ namespace UnityEngine
     {
         internal static bool InFrame;
         internal static readonly List<GameObject> GameObjects = new List<GameObject>();
-        internal static readonly List<GameObject> Roots = new List<GameObject>();
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
-        private static int s_DestroyedSinceCompact;
         private static readonly List<KeyValuePair<Object, double>> s_DestroyQueue = new List<KeyValuePair<Object, double>>();
+
+        /// <summary>The live GameObjects without a parent (scene roots and assets), in creation order.</summary>
+        internal static List<GameObject> RootObjects()
+        {
+            return GameObjects.FindAll(g => !g.m_Destroyed && g.m_Transform.m_Parent == null);
+        }
 
         internal static void ScheduleDestroy(Object obj, double due)
         {
-            obj.m_DestroyQueued = true;
             s_DestroyQueue.Add(new KeyValuePair<Object, double>(obj, due));
         }
 
@@ -128,14 +110,7 @@ namespace UnityEngine
                 if (i < 0) return;
                 Object obj = s_DestroyQueue[i].Key;
                 s_DestroyQueue.RemoveAt(i);
-                try
-                {
-                    DestroyNow(obj);
-                }
-                catch (Exception ex)
-                {
-                    Debug.LogException(ex);
-                }
+                DestroyNow(obj);
             }
         }
 
@@ -157,14 +132,11 @@ namespace UnityEngine
             Transform p = go.m_Transform.m_Parent;
             if (p != null) p.m_Children.Remove(go.m_Transform);
             go.m_Transform.m_Parent = null;
-            Roots.Remove(go);
-            if (++s_DestroyedSinceCompact > 64) Compact();
         }
 
-        /// <summary>Drops destroyed entries from the registry lists (every frame, or after many destroys).</summary>
+        /// <summary>Drops destroyed entries from the registry lists (every frame).</summary>
         internal static void Compact()
         {
-            s_DestroyedSinceCompact = 0;
             GameObjects.RemoveAll(g => g.m_Destroyed);
             Behaviours.RemoveAll(b => b.m_Destroyed);
         }
@@ -180,12 +152,7 @@ namespace UnityEngine
         {
             foreach (Component c in go.m_Components.ToArray())
             {
-                if (c is MonoBehaviour mb)
-                {
-                    Coroutines.StopAll(mb);
-                    Invokes.Cancel(mb, null);
-                    Lifecycle.CallDestroy(mb);
-                }
+                if (c is MonoBehaviour mb) Lifecycle.CallDestroy(mb);
             }
             foreach (Transform child in go.m_Transform.m_Children.ToArray())
             {
@@ -199,8 +166,6 @@ namespace UnityEngine
         {
             if (c is MonoBehaviour mb)
             {
-                Coroutines.StopAll(mb);
-                Invokes.Cancel(mb, null);
                 if (mb.m_GameObject.activeInHierarchy) Lifecycle.CallDisable(mb);
                 Lifecycle.CallDestroy(mb);
             }
@@ -227,7 +192,7 @@ namespace UnityEngine
         }
 
         /// <summary>Game time at the start of this frame, in seconds, as a double.</summary>
-        public static double timeAsDouble
+        internal static double timeAsDouble
         {
             get { return s_FrameCount / 35.0; }
         }
@@ -252,7 +217,6 @@ namespace UnityEngine
     /// <summary>Key codes (only the ones used).</summary>
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
     }
 

@@ -14,7 +14,6 @@
 // happens at the end of that frame (LoadSceneAsync: at the end of the next frame); requested outside a frame it
 // happens at once. Loading destroys the current scene's roots (not DontDestroyOnLoad ones).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine.SceneManagement;
@@ -29,7 +28,7 @@ namespace UnityEngine
     }
 
     /// <summary>An asynchronous operation (a scene load); a coroutine yielding it waits until isDone.</summary>
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal bool m_IsDone;
         internal float m_Progress;
@@ -57,19 +56,7 @@ namespace UnityEngine
         /// <summary>The fields Unity would serialize (public or [SerializeField]; not static/readonly/[NonSerialized]).</summary>
         internal static FieldInfo[] SerializedFields(Type type)
         {
-            if (s_Fields.TryGetValue(type, out FieldInfo[] fields)) return fields;
-            var list = new List<FieldInfo>();
-            for (Type t = type; t != null && !IsEngineBase(t); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                {
-                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    if (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) list.Add(f);
-                }
-            }
-            fields = list.ToArray();
-            s_Fields[type] = fields;
-            return fields;
+            return Fields(type, s_Fields, false);
         }
 
         /// <summary>
@@ -78,27 +65,29 @@ namespace UnityEngine
         /// </summary>
         internal static FieldInfo[] CloneFields(Type type)
         {
-            if (s_CloneFields.TryGetValue(type, out FieldInfo[] fields)) return fields;
+            return Fields(type, s_CloneFields, true);
+        }
+
+        private static FieldInfo[] Fields(Type type, Dictionary<Type, FieldInfo[]> cache, bool allOfEngine)
+        {
+            if (cache.TryGetValue(type, out FieldInfo[] fields)) return fields;
             var list = new List<FieldInfo>();
             for (Type t = type; t != null && !IsEngineBase(t); t = t.BaseType)
             {
-                bool engine = t.Assembly == typeof(Object).Assembly;
+                bool engine = allOfEngine && t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
                     if (f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (engine || (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))) list.Add(f);
                 }
             }
-            fields = list.ToArray();
-            s_CloneFields[type] = fields;
-            return fields;
+            return cache[type] = list.ToArray();
         }
 
         /// <summary>A component type that can be added: concrete, not an engine base class.</summary>
         internal static bool IsAddable(Type t)
         {
-            return typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters
-                && !IsEngineBase(t);
+            return typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !IsEngineBase(t);
         }
 
         private static bool IsEngineBase(Type t)
@@ -111,7 +100,6 @@ namespace UnityEngine
         internal static bool IsSerializableClass(Type t)
         {
             if (!t.IsClass || t.IsAbstract || typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)) return false;
-            if (t == typeof(string) || t.IsArray || t.ContainsGenericParameters || IsList(t)) return false;
             if (!t.IsDefined(typeof(SerializableAttribute), false)) return false;
             string asm = t.Assembly.GetName().Name;
             if (asm == "System.Private.CoreLib" || asm.StartsWith("System.") || asm.StartsWith("Microsoft.") || asm.StartsWith("Newtonsoft.")) return false;
@@ -124,7 +112,7 @@ namespace UnityEngine
         }
 
         /// <summary>Builds a scene root from its class: fill, OnSceneBuilt, then Awake/OnEnable.</summary>
-        internal static GameObject BuildScene(Type sceneType, string sceneName)
+        internal static void BuildScene(Type sceneType, string sceneName)
         {
             var root = new GameObject(sceneName, false);
             root.m_IsPlaceholder = true;
@@ -134,17 +122,14 @@ namespace UnityEngine
             foreach (GameObject go in created) go.m_ActiveSelf = true;
             NotifyBuilt(root);
             root.SetActive(true);
-            return root;
         }
 
         /// <summary>A placeholder answers GetComponent for a concrete component type it lacks by adding one.</summary>
         internal static Component AddToPlaceholder(GameObject go, Type type)
         {
-            if (typeof(Transform).IsAssignableFrom(type)) return go.m_Transform;
             if (!IsAddable(type)) return null;
             var created = new List<GameObject>();
             Component c = go.AddComponentRaw(type);
-            if (c == null) return null;
             Fill(c, go, 1, new List<Type> { type }, created);
             foreach (GameObject child in created) child.m_ActiveSelf = true;
             if (c is ISceneBuiltHandler h) CallBuilt(h);
@@ -172,7 +157,7 @@ namespace UnityEngine
             foreach (Transform child in go.m_Transform.m_Children.ToArray()) NotifyBuilt(child.m_GameObject);
         }
 
-        private static void CallBuilt(ISceneBuiltHandler h)
+        internal static void CallBuilt(ISceneBuiltHandler h)
         {
             try
             {
@@ -227,7 +212,6 @@ namespace UnityEngine
                     if (!IsAddable(ft) || depth >= MaxDepth || path.Contains(ft)) continue;
                     GameObject child = NewChild(owner, f.Name, created);
                     Component c = child.AddComponentRaw(ft);
-                    if (c == null) continue;
                     path.Add(ft);
                     Fill(c, child, depth + 1, path, created);
                     path.RemoveAt(path.Count - 1);
@@ -249,12 +233,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>A blank engine asset (Sprite, Material, AudioClip...) of the type, or null when it can't be made.</summary>
+        /// <summary>A blank engine asset of the type: a placeholder prefab for GameObject, else a Sprite, Material...</summary>
         internal static Object NewAsset(Type type, string name)
         {
-            if (type == typeof(GameObject)) return GameObject.CreateAssetPlaceholder(name);
-            if (type.IsAbstract || typeof(Component).IsAssignableFrom(type)) return null;
-            if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
+            if (type == typeof(GameObject)) return GameObject.CreatePlaceholder(name);
             var o = (Object)Activator.CreateInstance(type, true);
             o.name = name;
             return o;
@@ -291,20 +273,25 @@ namespace UnityEngine.SceneManagement
         public GameObject[] GetRootGameObjects()
         {
             int h = m_Handle;
-            return Engine.Roots.FindAll(g => !g.m_Destroyed && !g.m_IsAsset && g.m_SceneHandle == h).ToArray();
+            return Engine.RootObjects().FindAll(g => !g.m_IsAsset && g.m_SceneHandle == h).ToArray();
         }
     }
 
     /// <summary>Loads scenes built from their classes (see the file header).</summary>
     public static class SceneManager
     {
-        private static int s_ActiveHandle = 1;
-        private static int s_NextHandle = 2;
-        private static readonly Dictionary<int, string> s_Names = new Dictionary<int, string> { { 1, "" }, { Scene.DontDestroyOnLoadHandle, "DontDestroyOnLoad" } };
+        private static int s_ActiveHandle;
+        private static int s_NextHandle;
+        private static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
         private static readonly Dictionary<string, Type> s_SceneTypes = new Dictionary<string, Type>();
         private static string s_PendingName;
         private static AsyncOperation s_PendingOp;
         private static int s_PendingFrame;
+
+        static SceneManager()
+        {
+            ResetState();
+        }
 
         internal static int ActiveHandle
         {
@@ -325,22 +312,19 @@ namespace UnityEngine.SceneManagement
         /// <summary>Loads a scene: at the end of the current frame, or at once outside a frame.</summary>
         public static void LoadScene(string sceneName)
         {
-            if (Engine.InFrame)
-            {
-                s_PendingName = sceneName;
-                s_PendingOp = null;
-                s_PendingFrame = Time.frameCount;
-            }
-            else
-            {
-                Load(sceneName);
-            }
+            Request(sceneName, null);
         }
 
         /// <summary>Loads a scene; the operation is done at the end of the next frame (at once outside a frame).</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation();
+            Request(sceneName, op);
+            return op;
+        }
+
+        private static void Request(string sceneName, AsyncOperation op)
+        {
             if (Engine.InFrame)
             {
                 s_PendingName = sceneName;
@@ -350,9 +334,8 @@ namespace UnityEngine.SceneManagement
             else
             {
                 Load(sceneName);
-                op.m_IsDone = true;
+                if (op != null) op.m_IsDone = true;
             }
-            return op;
         }
 
         internal static void ProcessPending()
@@ -391,7 +374,7 @@ namespace UnityEngine.SceneManagement
                 return;
             }
             int old = s_ActiveHandle;
-            foreach (GameObject go in Engine.Roots.ToArray())
+            foreach (GameObject go in Engine.RootObjects())
             {
                 if (go.m_SceneHandle == old && !go.m_IsAsset) Engine.DestroyNow(go);
             }

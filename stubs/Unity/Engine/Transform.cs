@@ -12,9 +12,6 @@ namespace UnityEngine
     {
         internal Transform m_Parent;
         internal readonly List<Transform> m_Children = new List<Transform>();
-        private Vector3 m_LocalPosition = Vector3.zero;
-        private Quaternion m_LocalRotation = Quaternion.identity;
-        private Vector3 m_LocalScale = Vector3.one;
 
         internal Transform()
         {
@@ -66,36 +63,22 @@ namespace UnityEngine
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (ReferenceEquals(p, m_Parent)) return;
-            for (Transform t = p; t != null; t = t.m_Parent)
-            {
-                if (ReferenceEquals(t, this)) return;
-            }
             GameObject go = m_GameObject;
             bool wasActive = go.activeInHierarchy;
             Vector3 pos = position;
             Quaternion rot = rotation;
             Vector3 scale = lossyScale;
-            if (m_Parent != null) m_Parent.m_Children.Remove(this);
-            else Engine.Roots.Remove(go);
+            m_Parent?.m_Children.Remove(this);
             m_Parent = p;
-            if (p != null)
-            {
-                p.m_Children.Add(this);
-                go.m_SceneHandle = p.root.m_GameObject.m_SceneHandle;
-                go.m_IsAsset = false;
-            }
-            else
-            {
-                Engine.Roots.Add(go);
-                go.m_SceneHandle = SceneManager.ActiveHandle;
-                go.m_IsAsset = false;
-            }
+            p?.m_Children.Add(this);
+            go.m_SceneHandle = p == null ? SceneManager.ActiveHandle : p.root.m_GameObject.m_SceneHandle;
+            go.m_IsAsset = false;
             if (worldPositionStays)
             {
                 position = pos;
                 rotation = rot;
                 Vector3 ps = p == null ? Vector3.one : p.lossyScale;
-                m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+                localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
             bool nowActive = go.activeInHierarchy;
             if (!wasActive && nowActive) Lifecycle.Activate(go);
@@ -108,35 +91,18 @@ namespace UnityEngine
         }
 
         /// <summary>Position relative to the parent.</summary>
-        public Vector3 localPosition
-        {
-            get { return m_LocalPosition; }
-            set { m_LocalPosition = value; }
-        }
+        public Vector3 localPosition { get; set; }
 
         /// <summary>Rotation relative to the parent.</summary>
-        public Quaternion localRotation
-        {
-            get { return m_LocalRotation; }
-            set { m_LocalRotation = value; }
-        }
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
 
         /// <summary>Scale relative to the parent.</summary>
-        public Vector3 localScale
-        {
-            get { return m_LocalScale; }
-            set { m_LocalScale = value; }
-        }
+        public Vector3 localScale { get; set; } = Vector3.one;
 
         /// <summary>The world scale (product of the local scales).</summary>
         public Vector3 lossyScale
         {
-            get
-            {
-                Vector3 s = m_LocalScale;
-                if (m_Parent == null) return s;
-                return Vector3.Scale(m_Parent.lossyScale, s);
-            }
+            get { return m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); }
         }
 
         /// <summary>World position.</summary>
@@ -144,71 +110,50 @@ namespace UnityEngine
         {
             get
             {
-                if (m_Parent == null) return m_LocalPosition;
-                return m_Parent.position + m_Parent.rotation * Vector3.Scale(m_Parent.lossyScale, m_LocalPosition);
+                if (m_Parent == null) return localPosition;
+                return m_Parent.position + m_Parent.rotation * Vector3.Scale(m_Parent.lossyScale, localPosition);
             }
             set
             {
                 if (m_Parent == null)
                 {
-                    m_LocalPosition = value;
+                    localPosition = value;
                     return;
                 }
                 Vector3 v = Quaternion.Inverse(m_Parent.rotation) * (value - m_Parent.position);
                 Vector3 s = m_Parent.lossyScale;
-                m_LocalPosition = new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
+                localPosition = new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
             }
         }
 
         /// <summary>World rotation.</summary>
         public Quaternion rotation
         {
-            get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
-            set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
-        }
-
-        /// <summary>World rotation as Euler angles in degrees.</summary>
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
+            get { return m_Parent == null ? localRotation : m_Parent.rotation * localRotation; }
+            set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
         /// <summary>Rotates by Euler angles (degrees) about the local axes.</summary>
         public void Rotate(Vector3 eulers)
         {
-            m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
+            localRotation = localRotation * Quaternion.Euler(eulers);
         }
     }
 
     /// <summary>A Transform with a size for UI (no anchors or layout: rect is the size delta).</summary>
     public class RectTransform : Transform
     {
-        private Vector2 m_SizeDelta = new Vector2(100f, 100f);
-        private Vector2 m_AnchoredPosition;
-
         internal RectTransform()
         {
         }
 
         /// <summary>The size of the rectangle.</summary>
-        public Vector2 sizeDelta
-        {
-            get { return m_SizeDelta; }
-            set { m_SizeDelta = value; }
-        }
-
-        /// <summary>The position of the rectangle's pivot relative to its anchors.</summary>
-        public Vector2 anchoredPosition
-        {
-            get { return m_AnchoredPosition; }
-            set { m_AnchoredPosition = value; }
-        }
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 
         /// <summary>The rectangle in local space, centred on the pivot.</summary>
         public Rect rect
         {
-            get { return new Rect(-m_SizeDelta.x / 2f, -m_SizeDelta.y / 2f, m_SizeDelta.x, m_SizeDelta.y); }
+            get { return new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y); }
         }
     }
 }

@@ -10,13 +10,10 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
     /// <summary>An HTTP GET request and its answer.</summary>
-    public class WWW : IDisposable
+    public class WWW
     {
         private static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
-        private readonly Task m_Task;
-        private volatile bool m_Done;
-        private byte[] m_Bytes = new byte[0];
-        private string m_Error;
+        private readonly Task<byte[]> m_Task;
 
         /// <summary>Starts a GET of the url.</summary>
         public WWW(string url)
@@ -24,49 +21,32 @@ namespace UnityEngine
             m_Task = Fetch(url);
         }
 
-        private async Task Fetch(string url)
+        /// <summary>The body of the answer, whatever its status; empty after a failure.</summary>
+        private static async Task<byte[]> Fetch(string url)
         {
             try
             {
                 using (HttpResponseMessage response = await s_Client.GetAsync(url).ConfigureAwait(false))
                 {
-                    m_Bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                    if (!response.IsSuccessStatusCode) m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    return await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                m_Bytes = new byte[0];
-                m_Error = ex is TaskCanceledException ? "Request timeout" : ex.Message;
+                return new byte[0];
             }
-            finally
-            {
-                m_Done = true;
-            }
-        }
-
-        /// <summary>True once the answer (or the failure) is in.</summary>
-        public bool isDone
-        {
-            get { return m_Done; }
         }
 
         /// <summary>The body as UTF-8 text ("" while pending or after a failure).</summary>
         public string text
         {
-            get { return m_Done ? Encoding.UTF8.GetString(m_Bytes) : ""; }
+            get { return Encoding.UTF8.GetString(bytes); }
         }
 
         /// <summary>The body bytes (empty while pending or after a failure).</summary>
         public byte[] bytes
         {
-            get { return m_Done ? m_Bytes : new byte[0]; }
-        }
-
-        /// <summary>Null on success, else what went wrong.</summary>
-        public string error
-        {
-            get { return m_Done ? m_Error : null; }
+            get { return m_Task.IsCompleted ? m_Task.Result : new byte[0]; }
         }
 
         /// <summary>Escapes a string for a URL query, form style (spaces as '+', others as %XX).</summary>
@@ -75,20 +55,10 @@ namespace UnityEngine
             return WebUtility.UrlEncode(s);
         }
 
-        /// <summary>Blocks until the answer is in (at most about 30 s; then the request counts as failed).</summary>
+        /// <summary>Blocks until the answer is in (the client's 30 s timeout ends a request that hangs).</summary>
         internal void WaitUntilDone()
         {
-            if (m_Done) return;
-            if (!m_Task.Wait(TimeSpan.FromSeconds(31)) && !m_Done)
-            {
-                m_Bytes = new byte[0];
-                m_Error = "Request timeout";
-                m_Done = true;
-            }
-        }
-
-        public void Dispose()
-        {
+            m_Task.Wait();
         }
     }
 }
