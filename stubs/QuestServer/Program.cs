@@ -26,7 +26,6 @@ namespace QuestServer
     /// <summary>What the server keeps between runs (store.json).</summary>
     internal class Store
     {
-        public int NextPlayerId { get; set; } = 1;
         public List<Player> Players { get; set; } = new List<Player>();
         public Dictionary<string, int> Downloads { get; set; } = new Dictionary<string, int>();
         public List<Rating> Ratings { get; set; } = new List<Rating>();
@@ -46,7 +45,6 @@ namespace QuestServer
     {
         public string DeviceId { get; set; }
         public string QuestId { get; set; }
-        public int Version { get; set; }
         public int Value { get; set; }
     }
 
@@ -130,7 +128,7 @@ namespace QuestServer
             Player player = PlayerOf(deviceId);
             if (player == null)
             {
-                int id = store.NextPlayerId++;
+                int id = store.Players.Count + 1;
                 string name = "Player" + id;
                 for (int k = 2; NameTaken(name, null); k++) name = "Player" + id + "_" + k;
                 const string chars = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
@@ -217,15 +215,15 @@ namespace QuestServer
             }
         }
 
-        /// <summary>ratelevel.php: keeps the device's rating v (1-5) of quest g at version h.</summary>
+        /// <summary>ratelevel.php: keeps the device's rating v (1-5) of quest g.</summary>
         private static string RateLevel(Dictionary<string, string> q)
         {
             string deviceId = Get(q, "z");
-            if (deviceId.Length == 0 || !int.TryParse(Get(q, "h"), out int version) || !int.TryParse(Get(q, "v"), out int value) || value < 1 || value > 5) return "999";
+            if (deviceId.Length == 0 || !int.TryParse(Get(q, "v"), out int value) || value < 1 || value > 5) return "999";
             Quest quest = Quests().FirstOrDefault(x => x.Id == Get(q, "g"));
             if (quest == null) return "5";
             store.Ratings.RemoveAll(r => r.DeviceId == deviceId && r.QuestId == quest.Id);
-            store.Ratings.Add(new Rating { DeviceId = deviceId, QuestId = quest.Id, Version = version, Value = value });
+            store.Ratings.Add(new Rating { DeviceId = deviceId, QuestId = quest.Id, Value = value });
             Save();
             return "1";
         }

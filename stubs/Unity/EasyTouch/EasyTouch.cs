@@ -1,80 +1,55 @@
 // Stand-in for the EasyTouch Unity store package (touch gestures): the static gesture events the game listens to and
-// the Gesture they carry. There is no touch screen: the host or a test sends gestures with the public Raise* methods,
-// which call the listeners at once.
+// the Gesture they carry. There is no touch screen: the host or a test sends gestures with the Raise* methods, which
+// call the listeners at once.
+using System;
 using UnityEngine;
 
 /// <summary>Touch gesture events.</summary>
 public class EasyTouch : MonoBehaviour
 {
-    public delegate void SimpleTapHandler(Gesture gesture);
-    public delegate void DoubleTapHandler(Gesture gesture);
-    public delegate void PinchHandler(Gesture gesture);
-    public delegate void TwistHandler(Gesture gesture);
-    public delegate void DragHandler(Gesture gesture);
-
     /// <summary>A single tap.</summary>
-    public static event SimpleTapHandler On_SimpleTap;
+    public static event Action<Gesture> On_SimpleTap;
 
     /// <summary>A double tap.</summary>
-    public static event DoubleTapHandler On_DoubleTap;
+    public static event Action<Gesture> On_DoubleTap;
 
     /// <summary>Two fingers moving closer or apart.</summary>
-    public static event PinchHandler On_Pinch;
+    public static event Action<Gesture> On_Pinch;
 
     /// <summary>Two fingers turning.</summary>
-    public static event TwistHandler On_Twist;
+    public static event Action<Gesture> On_Twist;
 
     /// <summary>A finger moving while touching.</summary>
-    public static event DragHandler On_Drag;
+    public static event Action<Gesture> On_Drag;
 
     /// <summary>Sends a one-finger single tap on the object (null: a tap on nothing).</summary>
     public static void RaiseSimpleTap(GameObject picked)
     {
-        SimpleTapHandler handler = On_SimpleTap;
-        if (handler != null)
-        {
-            handler(new Gesture { pickedObject = picked, touchCount = 1 });
-        }
+        On_SimpleTap?.Invoke(new Gesture { pickedObject = picked, touchCount = 1 });
     }
 
     /// <summary>Sends a one-finger double tap on the object (null: a tap on nothing).</summary>
     public static void RaiseDoubleTap(GameObject picked)
     {
-        DoubleTapHandler handler = On_DoubleTap;
-        if (handler != null)
-        {
-            handler(new Gesture { pickedObject = picked, touchCount = 1 });
-        }
+        On_DoubleTap?.Invoke(new Gesture { pickedObject = picked, touchCount = 1 });
     }
 
-    /// <summary>Sends a two-finger pinch; deltaPinch is the change of distance between the fingers in pixels.</summary>
+    /// <summary>Sends a two-finger pinch changing the fingers' distance by deltaPinch pixels.</summary>
     public static void RaisePinch(float deltaPinch)
     {
-        PinchHandler handler = On_Pinch;
-        if (handler != null)
-        {
-            handler(new Gesture { deltaPinch = deltaPinch, touchCount = 2 });
-        }
+        On_Pinch?.Invoke(new Gesture { deltaPinch = deltaPinch, touchCount = 2 });
     }
 
-    /// <summary>Sends a two-finger twist of the given angle in degrees.</summary>
+    /// <summary>Sends a two-finger twist of twistAngle degrees.</summary>
     public static void RaiseTwist(float twistAngle)
     {
-        TwistHandler handler = On_Twist;
-        if (handler != null)
-        {
-            handler(new Gesture { twistAngle = twistAngle, touchCount = 2 });
-        }
+        On_Twist?.Invoke(new Gesture { twistAngle = twistAngle, touchCount = 2 });
     }
 
-    /// <summary>Sends a drag moving by deltaPosition pixels with the given number of fingers.</summary>
-    public static void RaiseDrag(Vector2 deltaPosition, int touchCount = 1)
+    /// <summary>Sends a one-finger drag moving by deltaPosition pixels.</summary>
+    public static void RaiseDrag(Vector2 deltaPosition)
     {
-        DragHandler handler = On_Drag;
-        if (handler != null)
-        {
-            handler(new Gesture { deltaPosition = deltaPosition, touchCount = touchCount });
-        }
+        On_Drag?.Invoke(new Gesture { deltaPosition = deltaPosition, touchCount = 1 });
     }
 }
 

@@ -13,10 +13,6 @@ namespace com.ootii.Entities
     {
         /// <summary>The transform marking the point (a bone or child of the model).</summary>
         public Transform Anchor;
-
-        /// <summary>The point this one is attached to (null: none).</summary>
-        [NonSerialized]
-        public MountPoint ParentMountPoint;
     }
 
     /// <summary>The mount points of a model.</summary>
@@ -41,7 +37,6 @@ namespace com.ootii.Entities
             root.localRotation = Quaternion.identity;
             // The child point's offset inside this model (when its anchor is a direct child) is undone so the points meet.
             root.localPosition = (child.Anchor != null && child.Anchor.parent == root) ? -child.Anchor.localPosition : Vector3.zero;
-            child.ParentMountPoint = parent;
             return true;
         }
     }

@@ -1,7 +1,6 @@
-// Stand-in for the Unity engine's UnityEngine.Events: UnityAction delegates and UnityEvent / UnityEvent<T...>
-// holding runtime listeners (AddListener/RemoveListener/RemoveAllListeners/Invoke). Listeners are not serialized:
-// an Instantiate clone starts with none, as runtime listeners in Unity.
-using System;
+// Stand-in for the Unity engine's UnityEngine.Events, as far as the UI stand-ins use it: UnityAction delegates and
+// UnityEvent, UnityEvent<T0>, UnityEvent<T0, T1> holding runtime listeners (AddListener/Invoke). Listeners are not serialized: an Instantiate
+// clone starts with none, as runtime listeners in Unity.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -12,113 +11,68 @@ namespace UnityEngine.Events
     /// <summary>A callback with one argument.</summary>
     public delegate void UnityAction<T0>(T0 arg0);
 
-    /// <summary>A callback with two arguments.</summary>
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-
-    /// <summary>A callback with three arguments.</summary>
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-
-    /// <summary>The listener list shared by every UnityEvent.</summary>
-    [Serializable]
-    public abstract class UnityEventBase
-    {
-        private readonly List<Delegate> m_Calls = new List<Delegate>();
-
-        /// <summary>Removes every listener added from code.</summary>
-        public void RemoveAllListeners()
-        {
-            m_Calls.Clear();
-        }
-
-        internal bool HasListener(Delegate call)
-        {
-            return m_Calls.Contains(call);
-        }
-
-        internal void AddCall(Delegate call)
-        {
-            if (call != null)
-            {
-                m_Calls.Add(call);
-            }
-        }
-
-        internal void RemoveCall(Delegate call)
-        {
-            m_Calls.RemoveAll(c => c.Equals(call));
-        }
-
-        /// <summary>A copy of the listeners, so a listener may add or remove listeners while the event runs.</summary>
-        internal Delegate[] Snapshot()
-        {
-            return m_Calls.ToArray();
-        }
-    }
-
     /// <summary>An event without arguments.</summary>
-    [Serializable]
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
-        public void AddListener(UnityAction call) { AddCall(call); }
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
+        private readonly List<UnityAction> m_Calls = new List<UnityAction>();
+
+        /// <summary>Adds a listener, called after those added before it.</summary>
+        public void AddListener(UnityAction call)
+        {
+            m_Calls.Add(call);
+        }
 
         /// <summary>Calls every listener in the order they were added.</summary>
         public void Invoke()
         {
-            foreach (Delegate d in Snapshot())
+            foreach (UnityAction call in m_Calls.ToArray())
             {
-                ((UnityAction)d)();
+                call();
             }
         }
     }
 
     /// <summary>An event with one argument.</summary>
-    [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0>
     {
-        public void AddListener(UnityAction<T0> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
+        private readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
+
+        /// <summary>Adds a listener, called after those added before it.</summary>
+        public void AddListener(UnityAction<T0> call)
+        {
+            m_Calls.Add(call);
+        }
 
         /// <summary>Calls every listener in the order they were added.</summary>
         public void Invoke(T0 arg0)
         {
-            foreach (Delegate d in Snapshot())
+            foreach (UnityAction<T0> call in m_Calls.ToArray())
             {
-                ((UnityAction<T0>)d)(arg0);
+                call(arg0);
             }
         }
     }
+
+    /// <summary>A callback with two arguments.</summary>
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     /// <summary>An event with two arguments.</summary>
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
+    public class UnityEvent<T0, T1>
     {
-        public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
+        private readonly List<UnityAction<T0, T1>> m_Calls = new List<UnityAction<T0, T1>>();
 
-        /// <summary>Calls every listener in the order they were added.</summary>
+        /// <summary>Adds a listener, called after those added before it.</summary>
+        public void AddListener(UnityAction<T0, T1> call)
+        {
+            m_Calls.Add(call);
+        }
+
+        /// <summary>Calls every listener in the order they were added (on a copy, so a listener may add others).</summary>
         public void Invoke(T0 arg0, T1 arg1)
         {
-            foreach (Delegate d in Snapshot())
+            foreach (UnityAction<T0, T1> call in m_Calls.ToArray())
             {
-                ((UnityAction<T0, T1>)d)(arg0, arg1);
-            }
-        }
-    }
-
-    /// <summary>An event with three arguments.</summary>
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveCall(call); }
-
-        /// <summary>Calls every listener in the order they were added.</summary>
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-        {
-            foreach (Delegate d in Snapshot())
-            {
-                ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2);
+                call(arg0, arg1);
             }
         }
     }

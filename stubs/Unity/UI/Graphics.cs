@@ -1,18 +1,12 @@
-// Stand-in for the Unity engine's UnityEngine.UI graphics: Graphic (color, rectTransform), MaskableGraphic, Text and
-// Image. Nothing is drawn; the values set are kept.
+// Stand-in for the Unity engine's UnityEngine.UI graphics: Graphic (color, rectTransform), Text and Image. Nothing is
+// drawn; the values set are kept.
 namespace UnityEngine.UI
 {
     /// <summary>Base of the UI elements that draw something: a colour on a RectTransform.</summary>
     public abstract class Graphic : MonoBehaviour
     {
-        private Color m_Color = Color.white;
-
         /// <summary>The tint of the element (white by default).</summary>
-        public virtual Color color
-        {
-            get { return m_Color; }
-            set { m_Color = value; }
-        }
+        public Color color { get; set; } = Color.white;
 
         /// <summary>The RectTransform of the element's GameObject.</summary>
         public RectTransform rectTransform
@@ -21,18 +15,13 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>A graphic that a mask can clip.</summary>
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
     /// <summary>A UI label.</summary>
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         private string m_Text = "";
 
         /// <summary>The string shown (never null).</summary>
-        public virtual string text
+        public string text
         {
             get { return m_Text; }
             set { m_Text = value ?? ""; }
@@ -40,15 +29,9 @@ namespace UnityEngine.UI
     }
 
     /// <summary>A UI image showing a sprite.</summary>
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
-        private Sprite m_Sprite;
-
         /// <summary>The sprite shown (null: none).</summary>
-        public Sprite sprite
-        {
-            get { return m_Sprite; }
-            set { m_Sprite = value; }
-        }
+        public Sprite sprite { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's UnityEngine.UI controls: Selectable (interactable), Button (onClick), Toggle (isOn,
-// onValueChanged), InputField (text) and Scrollbar. No input device: the host or a test presses a button by invoking
-// its onClick, and changes a toggle by setting isOn.
-using System;
+// raising onValueChanged when it changes), InputField (text) and Scrollbar. No input device, and no scene data wires
+// the events to the scenes' handlers: the host or a test clicks by calling the public method a click calls, and ticks
+// a check box by setting isOn and then calling the handler the scene wires to it.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -9,64 +9,46 @@ namespace UnityEngine.UI
     /// <summary>Base of the UI controls the player can use.</summary>
     public class Selectable : MonoBehaviour
     {
-        private bool m_Interactable = true;
-
         /// <summary>Whether the control accepts input (true by default).</summary>
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
+        public bool interactable { get; set; } = true;
     }
 
     /// <summary>A push button.</summary>
     public class Button : Selectable
     {
-        /// <summary>The event a click raises.</summary>
-        [Serializable]
+        /// <summary>Raised by a click.</summary>
+        [System.Serializable]
         public class ButtonClickedEvent : UnityEvent
         {
         }
 
-        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        /// <summary>Raised when the button is clicked.</summary>
-        public ButtonClickedEvent onClick
-        {
-            get { return m_OnClick; }
-            set { m_OnClick = value; }
-        }
+        /// <summary>The click event.</summary>
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
-    /// <summary>A check box; onValueChanged is raised when isOn changes.</summary>
+    /// <summary>A check box.</summary>
     public class Toggle : Selectable
     {
-        /// <summary>The event a change of isOn raises, with the new value.</summary>
-        [Serializable]
+        /// <summary>Raised with the new state when isOn changes.</summary>
+        [System.Serializable]
         public class ToggleEvent : UnityEvent<bool>
         {
         }
 
         private bool m_IsOn;
 
-        /// <summary>Raised with the new value whenever isOn changes.</summary>
+        /// <summary>The value-changed event.</summary>
         public ToggleEvent onValueChanged = new ToggleEvent();
 
-        /// <summary>The checked state; setting a different value raises onValueChanged.</summary>
+        /// <summary>The checked state; setting a new value raises onValueChanged.</summary>
         public bool isOn
         {
             get { return m_IsOn; }
             set
             {
-                if (m_IsOn == value)
-                {
-                    return;
-                }
+                if (m_IsOn == value) return;
                 m_IsOn = value;
-                if (onValueChanged != null)
-                {
-                    onValueChanged.Invoke(value);
-                }
+                onValueChanged.Invoke(value);
             }
         }
     }

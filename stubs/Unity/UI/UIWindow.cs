@@ -3,7 +3,6 @@
 // action. Nothing is drawn or faded; a hidden window keeps its GameObject active, as in the package.
 using System;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -32,30 +31,16 @@ namespace UnityEngine.UI
         {
         }
 
-        private const string HandlerName = "WindowTransitionCompleted";
-
-        /// <summary>The listener the scenes wire: calls the window's own public WindowTransitionCompleted.</summary>
-        private static readonly UnityAction<UIWindow, VisualState> s_OwnHandler = CallOwnHandler;
-
-        [SerializeField] private EscapeKeyAction m_EscapeKeyAction = EscapeKeyAction.Hide;
-        private VisualState m_CurrentVisualState = VisualState.Hidden;
         private int m_ShownFrame = -1;
 
         /// <summary>Raised after every show and hide (transitions are instant).</summary>
         public TransitionCompleteEvent onTransitionComplete = new TransitionCompleteEvent();
 
         /// <summary>What the escape key does while the window is open (Hide by default).</summary>
-        public EscapeKeyAction escapeKeyAction
-        {
-            get { return m_EscapeKeyAction; }
-            set { m_EscapeKeyAction = value; }
-        }
+        public EscapeKeyAction escapeKeyAction { get; set; } = EscapeKeyAction.Hide;
 
         /// <summary>True while the window is shown.</summary>
-        public bool IsOpen
-        {
-            get { return m_CurrentVisualState == VisualState.Shown; }
-        }
+        public bool IsOpen { get; private set; }
 
         protected virtual void Awake()
         {
@@ -66,24 +51,17 @@ namespace UnityEngine.UI
         }
 
         /// <summary>An open window with an escape action hides on the escape key, except in the frame it was shown.</summary>
-        protected virtual void Update()
+        private void Update()
         {
-            if (m_EscapeKeyAction == EscapeKeyAction.None || !IsOpen || !IsActive())
-            {
-                return;
-            }
-            if (m_ShownFrame == Time.frameCount)
-            {
-                return;
-            }
-            if (Input.GetKeyDown(KeyCode.Escape))
+            if (escapeKeyAction != EscapeKeyAction.None && IsOpen && IsActive() && m_ShownFrame != Time.frameCount
+                && Input.GetKeyDown(KeyCode.Escape))
             {
                 Hide();
             }
         }
 
         /// <summary>Enabled and on a GameObject active in the hierarchy.</summary>
-        protected virtual bool IsActive()
+        protected bool IsActive()
         {
             return isActiveAndEnabled;
         }
@@ -97,37 +75,24 @@ namespace UnityEngine.UI
         /// <summary>Shows the window; does nothing when it is inactive or already shown.</summary>
         public virtual void Show(bool instant)
         {
-            if (!IsActive() || m_CurrentVisualState == VisualState.Shown)
+            if (!IsActive() || IsOpen)
             {
                 return;
             }
             m_ShownFrame = Time.frameCount;
-            TransitionTo(VisualState.Shown);
-        }
-
-        /// <summary>Hides the window.</summary>
-        public virtual void Hide()
-        {
-            Hide(false);
+            IsOpen = true;
+            onTransitionComplete.Invoke(this, VisualState.Shown);
         }
 
         /// <summary>Hides the window; does nothing when it is inactive or already hidden.</summary>
-        public virtual void Hide(bool instant)
+        public void Hide()
         {
-            if (!IsActive() || m_CurrentVisualState == VisualState.Hidden)
+            if (!IsActive() || !IsOpen)
             {
                 return;
             }
-            TransitionTo(VisualState.Hidden);
-        }
-
-        private void TransitionTo(VisualState state)
-        {
-            m_CurrentVisualState = state;
-            if (onTransitionComplete != null)
-            {
-                onTransitionComplete.Invoke(this, state);
-            }
+            IsOpen = false;
+            onTransitionComplete.Invoke(this, VisualState.Hidden);
         }
 
         /// <summary>
@@ -136,45 +101,11 @@ namespace UnityEngine.UI
         /// </summary>
         void ISceneBuiltHandler.OnSceneBuilt()
         {
-            if (FindOwnHandler(GetType()) == null)
-            {
-                return;
-            }
-            if (onTransitionComplete == null)
-            {
-                onTransitionComplete = new TransitionCompleteEvent();
-            }
-            if (!onTransitionComplete.HasListener(s_OwnHandler))
-            {
-                onTransitionComplete.AddListener(s_OwnHandler);
-            }
-        }
-
-        private static MethodInfo FindOwnHandler(Type type)
-        {
-            return type.GetMethod(HandlerName, BindingFlags.Public | BindingFlags.Instance, null,
+            MethodInfo handler = GetType().GetMethod("WindowTransitionCompleted", BindingFlags.Public | BindingFlags.Instance, null,
                 new[] { typeof(UIWindow), typeof(VisualState) }, null);
-        }
-
-        /// <summary>Calls WindowTransitionCompleted on the window that raised the event (so clones call their own).</summary>
-        private static void CallOwnHandler(UIWindow window, VisualState state)
-        {
-            if (window == null)
+            if (handler != null)
             {
-                return;
-            }
-            MethodInfo handler = FindOwnHandler(window.GetType());
-            if (handler == null)
-            {
-                return;
-            }
-            try
-            {
-                handler.Invoke(window, new object[] { window, state });
-            }
-            catch (TargetInvocationException ex) when (ex.InnerException != null)
-            {
-                ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+                onTransitionComplete.AddListener(handler.CreateDelegate<UnityAction<UIWindow, VisualState>>(this));
             }
         }
     }

@@ -12,31 +12,23 @@ namespace GooglePlayGames
     {
         private static PlayGamesPlatform instance;
 
-        private PlayGamesPlatform(PlayGamesClientConfiguration configuration)
-        {
-            Configuration = configuration;
-        }
-
         /// <summary>Whether the platform writes debug log lines.</summary>
         public static bool DebugLogEnabled { get; set; }
 
-        /// <summary>The platform instance; made with a default configuration when not initialized.</summary>
+        /// <summary>The platform instance (made on first use when not initialized).</summary>
         public static PlayGamesPlatform Instance
         {
             get
             {
                 if (instance == null)
                 {
-                    instance = new PlayGamesPlatform(new PlayGamesClientConfiguration.Builder().Build());
+                    instance = new PlayGamesPlatform();
                 }
                 return instance;
             }
         }
 
-        /// <summary>The configuration the instance was made with.</summary>
-        public PlayGamesClientConfiguration Configuration { get; private set; }
-
-        /// <summary>Makes the instance with the configuration; later calls are ignored, as the plugin does.</summary>
+        /// <summary>Makes the instance (the configuration has nothing to set here); later calls are ignored, as the plugin does.</summary>
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
             if (instance != null)
@@ -44,7 +36,7 @@ namespace GooglePlayGames
                 Log("already initialized, ignoring InitializeInstance");
                 return;
             }
-            instance = new PlayGamesPlatform(configuration);
+            instance = new PlayGamesPlatform();
         }
 
         /// <summary>Makes this platform the active social platform (Social.Active).</summary>

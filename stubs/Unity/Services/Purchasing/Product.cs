@@ -14,7 +14,7 @@ namespace UnityEngine.Purchasing
             this.metadata = metadata;
         }
 
-        /// <summary>Ids and type.</summary>
+        /// <summary>Ids.</summary>
         public ProductDefinition definition { get; private set; }
 
         /// <summary>Texts and price shown to the user.</summary>
@@ -22,22 +22,15 @@ namespace UnityEngine.Purchasing
 
         /// <summary>Receipt of the purchase, or null when not bought.</summary>
         public string receipt { get; internal set; }
-
-        /// <summary>Whether the product has a receipt.</summary>
-        public bool hasReceipt
-        {
-            get { return !string.IsNullOrEmpty(receipt); }
-        }
     }
 
-    /// <summary>Ids and type of a product.</summary>
+    /// <summary>Ids of a product.</summary>
     public class ProductDefinition
     {
-        internal ProductDefinition(string id, string storeSpecificId, ProductType type)
+        internal ProductDefinition(string id, string storeSpecificId)
         {
             this.id = id;
             this.storeSpecificId = storeSpecificId;
-            this.type = type;
         }
 
         /// <summary>The game's id of the product.</summary>
@@ -45,9 +38,6 @@ namespace UnityEngine.Purchasing
 
         /// <summary>The store's id of the product.</summary>
         public string storeSpecificId { get; private set; }
-
-        /// <summary>Kind of product.</summary>
-        public ProductType type { get; private set; }
     }
 
     /// <summary>Texts and price of a product as the store gives them.</summary>

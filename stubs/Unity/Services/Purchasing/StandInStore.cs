@@ -37,7 +37,7 @@ namespace UnityEngine.Purchasing
             }
             succeedNext = false;
 
-            var record = new IssuedReceipt(product.definition.storeSpecificId, Guid.NewGuid().ToString("N"), DateTime.UtcNow);
+            var record = new IssuedReceipt(product.definition.storeSpecificId, Guid.NewGuid().ToString("N"));
             string receipt = JsonSerializer.Serialize(new Dictionary<string, string>
             {
                 { "Store", StoreName },
@@ -54,29 +54,21 @@ namespace UnityEngine.Purchasing
         /// <summary>The record of a receipt this store issued, or null when it did not issue it.</summary>
         internal static IssuedReceipt FindIssued(string receipt)
         {
-            IssuedReceipt record;
-            if (receipt != null && issued.TryGetValue(receipt, out record))
-            {
-                return record;
-            }
-            return null;
+            return receipt != null && issued.TryGetValue(receipt, out IssuedReceipt record) ? record : null;
         }
     }
 
-    /// <summary>A receipt the stand-in store issued: product, transaction and date.</summary>
+    /// <summary>A receipt the stand-in store issued: product and transaction.</summary>
     internal sealed class IssuedReceipt : Security.IPurchaseReceipt
     {
-        internal IssuedReceipt(string productID, string transactionID, DateTime purchaseDate)
+        internal IssuedReceipt(string productID, string transactionID)
         {
             this.productID = productID;
             this.transactionID = transactionID;
-            this.purchaseDate = purchaseDate;
         }
 
         public string productID { get; private set; }
 
         public string transactionID { get; private set; }
-
-        public DateTime purchaseDate { get; private set; }
     }
 }

@@ -27,9 +27,6 @@ namespace UnityEngine.Purchasing
         /// <summary>The store's products.</summary>
         ProductCollection products { get; }
 
-        /// <summary>Starts buying the product.</summary>
-        void InitiatePurchase(Product product);
-
         /// <summary>Starts buying the product with this id.</summary>
         void InitiatePurchase(string productId);
     }
@@ -65,41 +62,17 @@ namespace UnityEngine.Purchasing
     /// <summary>Why a purchase failed.</summary>
     public enum PurchaseFailureReason
     {
-        /// <summary>Purchasing is off.</summary>
-        PurchasingUnavailable,
-
-        /// <summary>Another purchase is under way.</summary>
-        ExistingPurchasePending,
-
         /// <summary>The product can't be bought.</summary>
         ProductUnavailable,
 
-        /// <summary>The receipt signature was wrong.</summary>
-        SignatureInvalid,
-
-        /// <summary>The user cancelled.</summary>
-        UserCancelled,
-
         /// <summary>There was no payment.</summary>
-        PaymentDeclined,
-
-        /// <summary>The transaction was a duplicate.</summary>
-        DuplicateTransaction,
-
-        /// <summary>Unknown reason.</summary>
-        Unknown
+        PaymentDeclined
     }
 
     /// <summary>Why purchasing could not start.</summary>
     public enum InitializationFailureReason
     {
-        /// <summary>Purchasing is off.</summary>
-        PurchasingUnavailable,
-
         /// <summary>None of the products is available.</summary>
-        NoProductsAvailable,
-
-        /// <summary>The store does not know the app.</summary>
-        AppNotKnown
+        NoProductsAvailable
     }
 }

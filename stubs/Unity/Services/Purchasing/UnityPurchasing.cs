@@ -27,7 +27,7 @@ namespace UnityEngine.Purchasing
                 return;
             }
 
-            ServicesLog.Write("IAP", "initialized with " + products.Count + " product(s) on " + builder.Module.StoreName);
+            ServicesLog.Write("IAP", "initialized with " + products.Count + " product(s) on " + StandInStore.StoreName);
             listener.OnInitialized(new StandInStoreController(listener, new ProductCollection(products)), new StandInExtensionProvider());
         }
     }
@@ -44,18 +44,6 @@ namespace UnityEngine.Purchasing
         }
 
         public ProductCollection products { get; private set; }
-
-        public void InitiatePurchase(Product product)
-        {
-            Product own = product == null ? null : products.WithID(product.definition.id);
-            if (own == null)
-            {
-                ServicesLog.Write("IAP", "purchase of an unknown product");
-                listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
-                return;
-            }
-            StandInStore.Purchase(listener, own);
-        }
 
         public void InitiatePurchase(string productId)
         {

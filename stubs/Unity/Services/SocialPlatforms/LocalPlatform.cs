@@ -1,22 +1,16 @@
 // Stand-in for Unity's local social platform (UnityEngine.SocialPlatforms.Local) and its user, leaderboard and
-// score objects: the user of this machine signs in, scores reported in this run are kept in memory and loaded back
-// with ranks, best first (one best score per user).
+// score objects: the user of this machine signs in, and a board keeps the best score reported to it in this run
+// (the only user's, so it loads back as rank 1).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine.SocialPlatforms
 {
     /// <summary>The local social platform: one user, scores kept in memory for this run.</summary>
     internal sealed class LocalPlatform : ISocialPlatform
     {
-        private readonly LocalUser user;
-        private readonly List<LocalScore> reported = new List<LocalScore>();
-
-        internal LocalPlatform()
-        {
-            user = new LocalUser();
-        }
+        private readonly LocalUser user = new LocalUser();
+        private readonly Dictionary<string, long> best = new Dictionary<string, long>();
 
         /// <summary>The user of this machine.</summary>
         public ILocalUser localUser
@@ -24,13 +18,16 @@ namespace UnityEngine.SocialPlatforms
             get { return user; }
         }
 
-        /// <summary>Keeps the score for the signed-in user; fails when nobody is signed in or the board has no id.</summary>
+        /// <summary>Keeps the score if it is the board's best; fails when nobody is signed in or the board has no id.</summary>
         public void ReportScore(long score, string board, Action<bool> callback)
         {
             bool ok = user.authenticated && !string.IsNullOrEmpty(board);
             if (ok)
             {
-                reported.Add(new LocalScore(board, score, user.id, DateTime.Now, 0));
+                if (!best.TryGetValue(board, out long kept) || score > kept)
+                {
+                    best[board] = score;
+                }
             }
             else
             {
@@ -42,7 +39,7 @@ namespace UnityEngine.SocialPlatforms
             }
         }
 
-        /// <summary>Creates a leaderboard of this platform (all users, all time, ranks 1-10).</summary>
+        /// <summary>Creates a leaderboard of this platform.</summary>
         public ILeaderboard CreateLeaderboard()
         {
             return new LocalLeaderboard(this);
@@ -52,15 +49,9 @@ namespace UnityEngine.SocialPlatforms
         public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback)
         {
             var found = new List<IUserProfile>();
-            if (userIDs != null && user.authenticated)
+            if (userIDs != null && user.authenticated && Array.IndexOf(userIDs, user.id) >= 0)
             {
-                foreach (string id in userIDs)
-                {
-                    if (id == user.id)
-                    {
-                        found.Add(user);
-                    }
-                }
+                found.Add(user);
             }
             if (callback != null)
             {
@@ -74,52 +65,18 @@ namespace UnityEngine.SocialPlatforms
             ServicesLog.Write("Social", "ShowAchievementsUI: the local platform has no achievements UI");
         }
 
-        /// <summary>Loads the kept scores of the board's id into it, ranked best first.</summary>
+        /// <summary>Loads the board's best score, if any, into it as the local user's rank 1.</summary>
         internal void LoadScores(LocalLeaderboard board, Action<bool> callback)
         {
-            if (!user.authenticated || string.IsNullOrEmpty(board.id))
+            bool ok = user.authenticated && !string.IsNullOrEmpty(board.id);
+            if (ok && best.TryGetValue(board.id, out long value))
             {
-                if (callback != null)
-                {
-                    callback(false);
-                }
-                return;
+                board.localUserScore = new LocalScore(board.id, value, user.id);
+                board.scores = new[] { board.localUserScore };
             }
-
-            DateTime since = DateTime.MinValue;
-            if (board.timeScope == TimeScope.Today)
-            {
-                since = DateTime.Now.AddDays(-1);
-            }
-            else if (board.timeScope == TimeScope.Week)
-            {
-                since = DateTime.Now.AddDays(-7);
-            }
-
-            // The local user has no friends here, so FriendsOnly leaves the user's own scores.
-            var best = reported
-                .Where(s => s.leaderboardID == board.id && s.date >= since)
-                .Where(s => board.userScope == UserScope.GlobalUsers || s.userID == user.id)
-                .GroupBy(s => s.userID)
-                .Select(g => g.OrderByDescending(s => s.value).ThenBy(s => s.date).First())
-                .OrderByDescending(s => s.value).ThenBy(s => s.date)
-                .ToList();
-
-            var ranked = new List<LocalScore>();
-            for (int i = 0; i < best.Count; i++)
-            {
-                ranked.Add(new LocalScore(best[i].leaderboardID, best[i].value, best[i].userID, best[i].date, i + 1));
-            }
-
-            int from = Math.Max(1, board.range.from);
-            int count = Math.Max(0, board.range.count);
-            board.SetLoaded(
-                ranked.Skip(from - 1).Take(count).ToArray<IScore>(),
-                ranked.FirstOrDefault(s => s.userID == user.id));
-
             if (callback != null)
             {
-                callback(true);
+                callback(ok);
             }
         }
     }
@@ -163,47 +120,33 @@ namespace UnityEngine.SocialPlatforms
         internal LocalLeaderboard(LocalPlatform platform)
         {
             this.platform = platform;
-            userScope = UserScope.GlobalUsers;
-            timeScope = TimeScope.AllTime;
-            range = new Range(1, 10);
-            scores = new IScore[0];
         }
 
         public string id { get; set; }
 
         public UserScope userScope { get; set; }
 
-        public Range range { get; set; }
-
         public TimeScope timeScope { get; set; }
 
-        public IScore localUserScore { get; private set; }
+        public IScore localUserScore { get; internal set; }
 
-        public IScore[] scores { get; private set; }
+        public IScore[] scores { get; internal set; } = new IScore[0];
 
         /// <summary>Loads the scores kept for this board's id.</summary>
         public void LoadScores(Action<bool> callback)
         {
             platform.LoadScores(this, callback);
         }
-
-        internal void SetLoaded(IScore[] loaded, IScore local)
-        {
-            scores = loaded;
-            localUserScore = local;
-        }
     }
 
-    /// <summary>A score kept by the local platform.</summary>
+    /// <summary>A score kept by the local platform: the best of its board, so rank 1.</summary>
     internal sealed class LocalScore : IScore
     {
-        internal LocalScore(string leaderboardID, long value, string userID, DateTime date, int rank)
+        internal LocalScore(string leaderboardID, long value, string userID)
         {
             this.leaderboardID = leaderboardID;
             this.value = value;
             this.userID = userID;
-            this.date = date;
-            this.rank = rank;
         }
 
         public string leaderboardID { get; private set; }
@@ -212,9 +155,9 @@ namespace UnityEngine.SocialPlatforms
 
         public string userID { get; private set; }
 
-        public int rank { get; private set; }
-
-        /// <summary>When the score was reported.</summary>
-        internal DateTime date { get; private set; }
+        public int rank
+        {
+            get { return 1; }
+        }
     }
 }

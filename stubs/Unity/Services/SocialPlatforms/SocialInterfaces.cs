@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.SocialPlatforms interfaces and enums (ISocialPlatform, ILocalUser, IUserProfile,
-// ILeaderboard, IScore, UserScope, TimeScope, Range), with the members the game calls.
+// ILeaderboard, IScore, UserScope, TimeScope), with the members and values the game uses.
 using System;
 
 namespace UnityEngine.SocialPlatforms
@@ -38,9 +38,6 @@ namespace UnityEngine.SocialPlatforms
     {
         /// <summary>Signs the user in; the callback gets whether it worked.</summary>
         void Authenticate(Action<bool> callback);
-
-        /// <summary>Whether the user is signed in.</summary>
-        bool authenticated { get; }
     }
 
     /// <summary>One score on a leaderboard.</summary>
@@ -68,9 +65,6 @@ namespace UnityEngine.SocialPlatforms
         /// <summary>Whose scores to load.</summary>
         UserScope userScope { get; set; }
 
-        /// <summary>Which ranks to load (from is 1-based).</summary>
-        Range range { get; set; }
-
         /// <summary>Over which time span to load.</summary>
         TimeScope timeScope { get; set; }
 
@@ -88,39 +82,13 @@ namespace UnityEngine.SocialPlatforms
     public enum UserScope
     {
         /// <summary>Every user.</summary>
-        GlobalUsers,
-
-        /// <summary>The local user and friends.</summary>
-        FriendsOnly
+        GlobalUsers
     }
 
     /// <summary>Over which time span a leaderboard loads scores.</summary>
     public enum TimeScope
     {
-        /// <summary>The last day.</summary>
-        Today,
-
-        /// <summary>The last week.</summary>
-        Week,
-
         /// <summary>All time.</summary>
         AllTime
-    }
-
-    /// <summary>A range of leaderboard ranks.</summary>
-    public struct Range
-    {
-        /// <summary>First rank, 1-based.</summary>
-        public int from;
-
-        /// <summary>Number of ranks.</summary>
-        public int count;
-
-        /// <summary>Creates a range.</summary>
-        public Range(int fromValue, int valueCount)
-        {
-            from = fromValue;
-            count = valueCount;
-        }
     }
 }

@@ -33,9 +33,6 @@ namespace UnityEngine.Purchasing.Security
 
         /// <summary>The store's product id.</summary>
         string productID { get; }
-
-        /// <summary>When it was bought (UTC).</summary>
-        DateTime purchaseDate { get; }
     }
 
     /// <summary>A receipt failed validation.</summary>
