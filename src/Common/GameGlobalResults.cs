@@ -1,4 +1,3 @@
-
 namespace Zenvodor.XQuest1.Common
 {
     /// <summary>
@@ -15,8 +14,7 @@ namespace Zenvodor.XQuest1.Common
         /// </summary>
         public static GameGlobalResults Load()
         {
-            GameGlobalResults results = ObjectHelper<GameGlobalResults>.LoadFile(PREF_FOLDER, PREF_NAME) ?? new GameGlobalResults();
-            return results;
+            return ObjectHelper<GameGlobalResults>.LoadFile(PREF_FOLDER, PREF_NAME) ?? new GameGlobalResults();
         }
     }
 }

@@ -145,8 +145,7 @@ namespace Zenvodor.XQuest1.Common
         /// </summary>
         public static GameSettings Load()
         {
-            GameSettings settings = ObjectHelper<GameSettings>.LoadFile(PREF_FOLDER, PREF_NAME) ?? new GameSettings();
-            return settings;
+            return ObjectHelper<GameSettings>.LoadFile(PREF_FOLDER, PREF_NAME) ?? new GameSettings();
         }
 
         /// <summary>

@@ -1,13 +1,11 @@
-using System;
 using System.Collections.Generic;
-using Zenvodor.XQuest1.Common.Storage;
 
 namespace Zenvodor.XQuest1.Common
 {
     /// <summary>
-    /// The durable in-app products the player has bought, stored like the achievements as
-    /// AES-encrypted JSON under settings/xqunlocked. Only a completed purchase adds a product
-    /// (MarketplaceScene.ProcessPurchase calls UnlockItem).
+    /// The durable in-app products the player has bought, stored as JSON under
+    /// settings/xqunlocked. Only a completed purchase adds a product (MarketplaceScene.ProcessPurchase
+    /// calls UnlockItem).
     /// </summary>
     public class GameUnlockedItems
     {
@@ -28,7 +26,7 @@ namespace Zenvodor.XQuest1.Common
         }
 
         /// <summary>
-        /// Records a bought product and saves.
+        /// Records a bought product and saves; a failed write is only logged.
         /// </summary>
         public void UnlockItem(string productId)
         {
@@ -36,7 +34,7 @@ namespace Zenvodor.XQuest1.Common
             {
                 this.IAPDurableProducts.Add(productId);
             }
-            this.Save();
+            ObjectHelper<GameUnlockedItems>.SaveFile(PREF_FOLDER, PREF_NAME, this);
         }
 
         /// <summary>
@@ -45,45 +43,7 @@ namespace Zenvodor.XQuest1.Common
         /// </summary>
         public static GameUnlockedItems Load()
         {
-            GameUnlockedItems unlockedItems = null;
-            try
-            {
-                if (StorageEngine.FileExists(PREF_FOLDER, PREF_NAME))
-                {
-                    byte[] enc = StorageEngine.ReadFileBytes(PREF_FOLDER, PREF_NAME);
-                    string data = EncryptionHelper.DecryptFromBytes_AesToString(enc);
-                    unlockedItems = ObjectHelper<GameUnlockedItems>.JSonDeserialize(data);
-                }
-            }
-            catch (Exception e)
-            {
-                LogHelper.LogDebug("Unlocked Items Load Error: " + e);
-            }
-            if (unlockedItems == null)
-            {
-                unlockedItems = new GameUnlockedItems();
-            }
-            if (unlockedItems.IAPDurableProducts == null)
-            {
-                unlockedItems.IAPDurableProducts = new List<string>();
-            }
-            return unlockedItems;
-        }
-
-        /// <summary>
-        /// Saves the bought products; a failed write is only logged.
-        /// </summary>
-        private void Save()
-        {
-            try
-            {
-                string data = ObjectHelper<GameUnlockedItems>.JSonSerialize(this);
-                StorageEngine.WriteFile(PREF_FOLDER, PREF_NAME, EncryptionHelper.EncryptToBytes_Aes(data));
-            }
-            catch (Exception e)
-            {
-                LogHelper.LogDebug("Unlocked Items Save Error: " + e);
-            }
+            return ObjectHelper<GameUnlockedItems>.LoadFile(PREF_FOLDER, PREF_NAME) ?? new GameUnlockedItems();
         }
     }
 }

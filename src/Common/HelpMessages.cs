@@ -61,12 +61,7 @@ namespace Zenvodor.XQuest1.Common
         /// </summary>
         public static HelpMessages Load()
         {
-            HelpMessages helpMessages = ObjectHelper<HelpMessages>.LoadFile(PREF_FOLDER, PREF_NAME) ?? new HelpMessages();
-            if (helpMessages.shownCodes == null)
-            {
-                helpMessages.shownCodes = new List<string>();
-            }
-            return helpMessages;
+            return ObjectHelper<HelpMessages>.LoadFile(PREF_FOLDER, PREF_NAME) ?? new HelpMessages();
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
+using System.Linq;
 using UnityEngine;
 
 namespace Zenvodor.XQuest1.Common
@@ -33,17 +33,7 @@ namespace Zenvodor.XQuest1.Common
         /// </summary>
         public static void LogEvent(string eventName, Dictionary<string, object> parameters)
         {
-            StringBuilder line = new StringBuilder("Event: ").Append(eventName);
-            if (parameters != null)
-            {
-                string separator = " ";
-                foreach (KeyValuePair<string, object> parameter in parameters)
-                {
-                    line.Append(separator).Append(parameter.Key).Append('=').Append(parameter.Value);
-                    separator = ", ";
-                }
-            }
-            Debug.Log(line.ToString());
+            Debug.Log("Event: " + eventName + " " + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)));
         }
     }
 }

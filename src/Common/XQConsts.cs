@@ -245,8 +245,7 @@ namespace Zenvodor.XQuest1.Common
         {
             Quest,
             Game,
-            TeamSelection,
-            MainMenu
+            TeamSelection
         }
 
         /// <summary>
@@ -257,10 +256,7 @@ namespace Zenvodor.XQuest1.Common
             GameConsumables,
             GamePickup,
             HeroManagementEquipped,
-            HeroManagementEquippedSelected,
             HeroManagementInventory,
-            HeroManagementSelectable,
-            MarketBuy,
             MarketPurchase,
             MarketSell
         }
@@ -296,7 +292,6 @@ namespace Zenvodor.XQuest1.Common
         {
             room,
             path,
-            corridor,
             empty
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using Assets.Scripts.Engine;
 using UnityEngine;
 
 namespace Zenvodor.XQuest1.Common
@@ -64,16 +65,7 @@ namespace Zenvodor.XQuest1.Common
         /// </summary>
         public static string DateToShortDateString(DateTime date)
         {
-            CultureInfo culture;
-            try
-            {
-                culture = CultureInfo.GetCultureInfo(GetCurrentLanguage());
-            }
-            catch (CultureNotFoundException)
-            {
-                culture = CultureInfo.InvariantCulture;
-            }
-            return date.ToString("d", culture);
+            return UIHelper.ToShortDateString(date);
         }
 
         /// <summary>

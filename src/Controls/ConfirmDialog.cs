@@ -20,7 +20,6 @@ namespace Zenvodor.XQuest1.Controls
         public Text txtTitle;
         public Text txtMessage;
         public RectTransform dialogPanel;
-        public Button btnYes;
         public Button btnNo;
 
         private bool result;

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 namespace Zenvodor.XQuest1.Panels
 {
     /// <summary>
-    /// Base of the plain panels (not windows): null-safe helpers for showing objects, setting texts
+    /// Base of the plain panels and of the screens (not windows): null-safe helpers for showing objects, setting texts
     /// and loading sprites.
     /// </summary>
     public class BaseUI : MonoBehaviour

@@ -8,7 +8,6 @@ using Zenvodor.XQuest1.Engine;
 using Zenvodor.XQuest1.Engine.Language;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 namespace Zenvodor.XQuest1.Panels
 {
@@ -32,7 +31,7 @@ namespace Zenvodor.XQuest1.Panels
     /// path; it only guarantees that Back from the hub never returns to the quest list.
     /// </para>
     /// </summary>
-    public class BaseUIScene : MonoBehaviour, ISceneBuiltHandler
+    public class BaseUIScene : BaseUI, ISceneBuiltHandler
     {
         /// <summary>
         /// The root screen.
@@ -391,30 +390,6 @@ namespace Zenvodor.XQuest1.Panels
                     LogHelper.LogException(exAlert);
                 }
             }
-        }
-
-        /// <summary>
-        /// Shows or hides the object of a component; a null component is ignored.
-        /// </summary>
-        protected void SetActive(Component component, bool active)
-        {
-            UIHelper.SetActive(component, active);
-        }
-
-        /// <summary>
-        /// Shows or hides an object; a null object is ignored.
-        /// </summary>
-        protected void SetActive(GameObject gameObj, bool active)
-        {
-            UIHelper.SetActive(gameObj, active);
-        }
-
-        /// <summary>
-        /// Sets the text of a label; a null label is ignored.
-        /// </summary>
-        protected void SetText(Text label, string text)
-        {
-            UIHelper.SetText(label, text);
         }
     }
 }

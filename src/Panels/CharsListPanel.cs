@@ -52,11 +52,9 @@ namespace Zenvodor.XQuest1.Panels
             GridItems.transform.DestroyChildren();
             iconPanels = new List<HeroIconPanel>();
 
-            HeroIconPanel.CharIconPanelModes iconMode = HeroIconPanel.CharIconPanelModes.HeroesManagement;
-            if (mode == CharsListPanelUIModes.Game)
-            {
-                iconMode = HeroIconPanel.CharIconPanelModes.Game;
-            }
+            HeroIconPanel.CharIconPanelModes iconMode = mode == CharsListPanelUIModes.Game
+                ? HeroIconPanel.CharIconPanelModes.Game
+                : HeroIconPanel.CharIconPanelModes.HeroesManagement;
 
             foreach (LevelCharacter character in characters)
             {

@@ -21,7 +21,7 @@ namespace Zenvodor.XQuest1.Panels
         /// <summary>
         /// The track of the current screen (null until a screen chooses one).
         /// </summary>
-        public string SceneMusic;
+        private string sceneMusic;
 
         /// <summary>
         /// The music manager, created on first use.
@@ -49,7 +49,7 @@ namespace Zenvodor.XQuest1.Panels
         /// </summary>
         public void PlaySceneMusic(string music)
         {
-            SceneMusic = music;
+            sceneMusic = music;
             PlaySceneMusic();
         }
 
@@ -58,9 +58,9 @@ namespace Zenvodor.XQuest1.Panels
         /// </summary>
         public void PlaySceneMusic()
         {
-            if (!string.IsNullOrEmpty(SceneMusic))
+            if (!string.IsNullOrEmpty(sceneMusic))
             {
-                player.PlayMusic(SceneMusic, MUSIC_VOLUME);
+                player.PlayMusic(sceneMusic, MUSIC_VOLUME);
             }
         }
 

@@ -17,12 +17,12 @@ namespace Zenvodor.XQuest1.Platforms
         /// <summary>
         /// Entry name of the quest JSON.
         /// </summary>
-        public const string QUEST_ENTRY_NAME = "quest.json";
+        private const string QUEST_ENTRY_NAME = "quest.json";
 
         /// <summary>
         /// Entry name format of a level JSON; {0} is the dungeon number (1 = first).
         /// </summary>
-        public const string LEVEL_ENTRY_FORMAT = "level{0}.json";
+        private const string LEVEL_ENTRY_FORMAT = "level{0}.json";
 
         /// <summary>
         /// Reads the quest from a quest file; the stream is left open.

@@ -43,15 +43,10 @@ namespace Zenvodor.XQuest1.Common.Storage
         }
 
         /// <summary>
-        /// Decrypts bytes made by EncryptToBytes_Aes back to the text; throws
-        /// CryptographicException on data that was not.
+        /// Decrypts bytes made by EncryptToBytes_Aes back to the text; throws on data that was not.
         /// </summary>
         public static string DecryptFromBytes_AesToString(byte[] cipherData)
         {
-            if (cipherData == null || cipherData.Length < IV_SIZE)
-            {
-                throw new CryptographicException("Encrypted data too short");
-            }
             using (Aes aes = CreateAes())
             {
                 byte[] iv = new byte[IV_SIZE];

@@ -62,13 +62,6 @@ namespace Zenvodor.XQuest1.Domain.Cards
         }
 
         /// <summary>
-        /// Constructor used by deserializers.
-        /// </summary>
-        protected GameCard()
-        {
-        }
-
-        /// <summary>
         /// The card's price in gold.
         /// </summary>
         protected virtual int GetGoldCost()

@@ -80,7 +80,6 @@ namespace Zenvodor.XQuest1.Domain.Cards
         /// Used by deserializers; the caller must call Init afterwards.
         /// </summary>
         public GameCardEquipment()
-            : base()
         {
             ResetStats();
         }
@@ -130,19 +129,12 @@ namespace Zenvodor.XQuest1.Domain.Cards
 
         public bool IsHeroAllowed(XQConsts.HeroesTypes heroType)
         {
-            return AllowedCharTypes == null || AllowedCharTypes.Count == 0 || AllowedCharTypes.Contains(heroType);
+            return AllowedCharTypes.Count == 0 || AllowedCharTypes.Contains(heroType);
         }
 
         public bool IsAnyHeroAllowed(List<XQConsts.HeroesTypes> heroTypes)
         {
-            foreach (XQConsts.HeroesTypes heroType in heroTypes)
-            {
-                if (IsHeroAllowed(heroType))
-                {
-                    return true;
-                }
-            }
-            return false;
+            return heroTypes.Exists(IsHeroAllowed);
         }
 
         public override string GetImageFileNameNoPath()

@@ -54,12 +54,7 @@ namespace Zenvodor.XQuest1.Domain.Status
         /// </summary>
         public static GameSlots Load()
         {
-            GameSlots slots = ObjectHelper<GameSlots>.LoadFile(PREF_FOLDER, PREF_NAME) ?? new GameSlots();
-            if (slots.SavedSlotsInfos == null)
-            {
-                slots.SavedSlotsInfos = new List<SaveSlotInfo>();
-            }
-            return slots;
+            return ObjectHelper<GameSlots>.LoadFile(PREF_FOLDER, PREF_NAME) ?? new GameSlots();
         }
 
         /// <summary>

@@ -40,12 +40,7 @@ namespace Zenvodor.XQuest1.Domain.Status
         /// </summary>
         public static GameStatus Load()
         {
-            GameStatus status = ObjectHelper<GameStatus>.LoadFile(PREF_FOLDER, PREF_NAME) ?? new GameStatus();
-            if (status.CompletedQuests == null)
-            {
-                status.CompletedQuests = new List<CompletedQuestStatus>();
-            }
-            return status;
+            return ObjectHelper<GameStatus>.LoadFile(PREF_FOLDER, PREF_NAME) ?? new GameStatus();
         }
 
         /// <summary>

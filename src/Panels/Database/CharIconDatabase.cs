@@ -19,24 +19,15 @@ namespace UnityEngine.UI
         /// </summary>
         public CharIconDbItem GetByImageName(string imageName)
         {
-            if (Items == null)
+            CharIconDbItem item = Items.Find(x => x.ImageName == imageName);
+            if (item == null)
             {
-                Items = new List<CharIconDbItem>();
+                item = new CharIconDbItem();
+                item.ImageName = imageName;
+                item.Icon = Resources.Load<Sprite>(imageName ?? string.Empty);
+                Items.Add(item);
             }
-
-            foreach (CharIconDbItem item in Items)
-            {
-                if (item != null && item.ImageName == imageName)
-                {
-                    return item;
-                }
-            }
-
-            CharIconDbItem newItem = new CharIconDbItem();
-            newItem.ImageName = imageName;
-            newItem.Icon = Resources.Load<Sprite>(imageName ?? string.Empty);
-            Items.Add(newItem);
-            return newItem;
+            return item;
         }
     }
 }

@@ -20,24 +20,15 @@ namespace UnityEngine.UI
         /// </summary>
         public GameCardDbItem GetByImageName(string imageName)
         {
-            if (Items == null)
+            GameCardDbItem item = Items.Find(x => x.ImageName == imageName);
+            if (item == null)
             {
-                Items = new List<GameCardDbItem>();
+                item = new GameCardDbItem();
+                item.ImageName = imageName;
+                item.Icon = Resources.Load<Sprite>(imageName ?? string.Empty);
+                Items.Add(item);
             }
-
-            foreach (GameCardDbItem item in Items)
-            {
-                if (item != null && item.ImageName == imageName)
-                {
-                    return item;
-                }
-            }
-
-            GameCardDbItem newItem = new GameCardDbItem();
-            newItem.ImageName = imageName;
-            newItem.Icon = Resources.Load<Sprite>(imageName ?? string.Empty);
-            Items.Add(newItem);
-            return newItem;
+            return item;
         }
     }
 }

@@ -19,11 +19,6 @@ namespace Assets.Scripts.Engine
         /// </summary>
         public static void DestroyChildren(this Transform parent)
         {
-            if (parent == null)
-            {
-                return;
-            }
-
             foreach (Transform child in parent)
             {
                 UnityEngine.Object.Destroy(child.gameObject);
@@ -37,7 +32,7 @@ namespace Assets.Scripts.Engine
         /// </summary>
         public static void InitComponentSfx(this GameObject component)
         {
-            if (component == null || XQContext.Settings == null)
+            if (XQContext.Settings == null)
             {
                 return;
             }
@@ -115,11 +110,6 @@ namespace Assets.Scripts.Engine
         /// </summary>
         public static void SetButtonText(Button button, string text)
         {
-            if (button == null)
-            {
-                return;
-            }
-
             Text caption = button.GetComponentInChildren<Text>(true);
             if (caption != null)
             {
