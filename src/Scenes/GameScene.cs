@@ -157,7 +157,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     private bool isPlayerTurn;
 
     /// <summary>
-    /// True once the dungeon is set up and its first turn has begun.
+    /// True once the dungeon is set up (its first turn is about to begin).
     /// </summary>
     private bool isStarted;
 
@@ -176,14 +176,12 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     /// </summary>
     private bool isEventShowing;
 
-    private bool isEventTextShown;
     private readonly Queue<KeyValuePair<LevelCharacter, string>> eventTexts = new Queue<KeyValuePair<LevelCharacter, string>>();
 
     /// <summary>
-    /// The spell waiting for its target, and its caster.
+    /// The spell of the selected hero waiting for its target.
     /// </summary>
     private GameCardSpell pendingSpell;
-    private LevelCharacter pendingSpellCaster;
 
     /// <summary>
     /// The item waiting for the hero it is passed to, and its giver.
@@ -196,15 +194,10 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     /// </summary>
     private bool hasSearchOrDisarmHighlight;
 
-    private LevelCharacter selectedHero;
-
     /// <summary>
     /// The hero (or hero creature) selected for the player's actions.
     /// </summary>
-    public LevelCharacter SelectedHero
-    {
-        get { return selectedHero; }
-    }
+    public LevelCharacter SelectedHero { get; private set; }
 
     /// <summary>
     /// The character whose steps StepsAudio plays (null when none).
@@ -243,15 +236,8 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     {
         FillSceneList(actionBarPanel.spellsSlots, SPELL_SLOTS_COUNT, actionBarPanel.spellsPanel.transform, "SpellSlot");
         FillDiceRows(dicePanel);
-        if (movementDicePanel.DicePanels.Count == 0)
-        {
-            for (int i = 0; i < HEROES_PANELS_COUNT; i++)
-            {
-                DicePanel heroDice = CreateSceneChild<DicePanel>(movementDicePanel.transform, "HeroDicePanel" + i);
-                FillDiceRows(heroDice);
-                movementDicePanel.DicePanels.Add(heroDice);
-            }
-        }
+        FillSceneList(movementDicePanel.DicePanels, HEROES_PANELS_COUNT, movementDicePanel.transform, "HeroDicePanel");
+        movementDicePanel.DicePanels.ForEach(FillDiceRows);
         FillSceneList(levelEndWindow.HeroPanels, HEROES_PANELS_COUNT, levelEndWindow.transform, "HeroPanel");
 
         itemDetailsPanel.IsWindow = true;
@@ -301,7 +287,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     /// </summary>
     public override void ButtonBackClicked()
     {
-        if (isInTransition || !IsGamePlaying() || IsAnyWindowOpen())
+        if (!IsGamePlaying() || IsAnyWindowOpen())
         {
             return;
         }
@@ -324,7 +310,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
         actionBarPanel.heroesListPanel.CharsListCharClicked += HeroesList_CharClicked;
 
         spellDetailsPanel.ButtonCastClicked += SpellDetails_ButtonCastClicked;
-        eventTextPanel.ShowTextCompleted = EventText_ShowTextCompleted;
+        eventTextPanel.ShowTextCompleted = ShowNextEventText;
         settingsDialog.SettingsDialogClosed += SettingsDialog_Closed;
 
         pausedDialog.onTransitionComplete.AddListener(PausedDialog_TransitionCompleted);
@@ -343,7 +329,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     {
         CameraEngine.InitializeForGame();
 
-        if (XQContext.Slot.LevelStatus == null)
+        if (Dungeon == null)
         {
             XQContext.CreateNewDungeonStatus(XQContext.Slot.QuestStatus.GetNextDungeonNumber());
         }
@@ -434,16 +420,13 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
         return actionBarPanel.IsFollowHeroEnabled;
     }
 
+    /// <summary>
+    /// A window over the playing game (the pause menu and the end windows stop the game anyway).
+    /// </summary>
     private bool IsAnyWindowOpen()
     {
-        return pausedDialog.IsOpen || settingsDialog.IsOpen || inventoryPanel.IsOpen || itemDetailsPanel.IsOpen ||
-            spellDetailsPanel.IsOpen || levelEndWindow.IsOpen || levelGameOverWindow.IsOpen || alertDlg != null ||
+        return inventoryPanel.IsOpen || itemDetailsPanel.IsOpen || spellDetailsPanel.IsOpen || alertDlg != null ||
             helpPanel.gameObject.activeInHierarchy;
-    }
-
-    private void SetGameStatus(XQConsts.GameStatuses status)
-    {
-        Dungeon.GameStatus = status;
     }
 
     #endregion
@@ -457,7 +440,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     private void StartPlayerTurn(bool isFromSavedGame)
     {
         isPlayerTurn = true;
-        SetGameStatus(XQConsts.GameStatuses.PlayerTurn);
+        Dungeon.GameStatus = XQConsts.GameStatuses.PlayerTurn;
         ClearPending();
 
         if (!isFromSavedGame)
@@ -478,8 +461,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
 
     private void RollMovementDice()
     {
-        List<LevelCharacter> movers = level.GetPlayingHeroes().Where(c => IsCharacterSelectable(c)).ToList();
-        MovementHandler.CalculateResult(movers);
+        MovementHandler.CalculateResult(level.GetPlayingHeroes());
 
         if (!XQContext.Settings.IsDiceHidden)
         {
@@ -494,7 +476,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     private void StartCpuTurn(bool isFromSavedGame)
     {
         isPlayerTurn = false;
-        SetGameStatus(XQConsts.GameStatuses.CpuTurn);
+        Dungeon.GameStatus = XQConsts.GameStatuses.CpuTurn;
         ClearPending();
         actionBarPanel.IsPlayerTurn = false;
         level.BeginCpuTurn(isFromSavedGame);
@@ -586,28 +568,13 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     /// </summary>
     private void ContinueCpuTurn(float delay)
     {
-        StartCoroutine(ContinueCpuTurnDelayed(delay));
-    }
-
-    private IEnumerator ContinueCpuTurnDelayed(float delay)
-    {
-        yield return new WaitForSeconds(delay);
-        while (isPaused || isEventShowing)
+        StartCoroutine(RunWhenPlaying(delay, () =>
         {
-            yield return null;
-        }
-
-        if (!isGameEnded && !isPlayerTurn)
-        {
-            try
+            if (!isPlayerTurn)
             {
                 level.ContinueCpuTurnAction();
             }
-            catch (Exception ex)
-            {
-                HandleException(ex);
-            }
-        }
+        }));
     }
 
     /// <summary>
@@ -618,15 +585,23 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     {
         if (isPaused || isEventShowing)
         {
-            StartCoroutine(RunWhenPlaying(action));
+            StartCoroutine(RunWhenPlaying(0f, action));
             return false;
         }
 
         return !isGameEnded;
     }
 
-    private IEnumerator RunWhenPlaying(Action action)
+    /// <summary>
+    /// Runs the action after the delay, once no pause or event holds the game (not once it ended).
+    /// </summary>
+    private IEnumerator RunWhenPlaying(float delay, Action action)
     {
+        if (delay > 0f)
+        {
+            yield return new WaitForSeconds(delay);
+        }
+
         while (isPaused || isEventShowing)
         {
             yield return null;
@@ -650,10 +625,11 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     #region Selection
 
     /// <summary>
-    /// Selects a hero (its actions are highlighted, the action bar shows it; at the start of a
-    /// turn the camera goes to it) or shows an enemy in the enemy panel.
+    /// Selects a hero (its actions are highlighted, the action bar shows it; when centered, as at
+    /// the start of a turn or from the heroes list, the camera goes to it) or shows an enemy in
+    /// the enemy panel.
     /// </summary>
-    public void SelectCharacter(LevelCharacter character, bool isTurnStart)
+    public void SelectCharacter(LevelCharacter character, bool isCentered)
     {
         if (character == null)
         {
@@ -674,13 +650,12 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
         }
 
         level.UnselectAllCharacters(true, false);
-        selectedHero = character;
+        SelectedHero = character;
         character.IsSelected = true;
         actionBarPanel.SetCharacter1(character);
         level.HighlightPlayerActions(character);
-        actionBarPanel.UpdateEnabledActions();
 
-        if (isTurnStart)
+        if (isCentered)
         {
             level.CenterOnCharacter(character);
         }
@@ -705,10 +680,10 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
             actionBarPanel.SetCharacter2(null);
         }
 
-        if (selectedHero == character)
+        if (SelectedHero == character)
         {
-            selectedHero = null;
-            LevelCharacter next = level.GetPlayingHeroes().FirstOrDefault(c => IsCharacterSelectable(c));
+            SelectedHero = null;
+            LevelCharacter next = level.GetPlayingHeroes().FirstOrDefault();
             if (next != null && isPlayerTurn && !isGameEnded)
             {
                 SelectCharacter(next, false);
@@ -727,7 +702,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
             if (IsPlayerTurn() && IsCharacterSelectable(character))
             {
                 // A tap on the selected hero opens the heroes screen over the game.
-                if (character == selectedHero && character is Hero)
+                if (character == SelectedHero && character is Hero)
                 {
                     OpenHeroesManagement(character);
                 }
@@ -738,7 +713,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
             }
             else
             {
-                actionBarPanel.heroesListPanel.SetSelectedChar(selectedHero);
+                actionBarPanel.heroesListPanel.SetSelectedChar(SelectedHero);
             }
         }
         catch (Exception ex)
@@ -771,7 +746,6 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     private void ClearPending()
     {
         pendingSpell = null;
-        pendingSpellCaster = null;
         pendingItem = null;
         pendingItemGiver = null;
     }
@@ -786,9 +760,9 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
             return;
         }
 
-        if (selectedHero != null && selectedHero.IsPlaying && isPlayerTurn)
+        if (SelectedHero != null && SelectedHero.IsPlaying && isPlayerTurn)
         {
-            level.HighlightPlayerActions(selectedHero);
+            level.HighlightPlayerActions(SelectedHero);
         }
         else
         {
@@ -807,12 +781,12 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     /// </summary>
     public void MoveCharacter(LevelSquare square)
     {
-        if (!IsPlayerTurn() || selectedHero == null || !selectedHero.IsMovementAllowed())
+        if (!IsPlayerTurn() || SelectedHero == null || !SelectedHero.IsMovementAllowed())
         {
             return;
         }
 
-        level.MoveCharacter(selectedHero, square);
+        level.MoveCharacter(SelectedHero, square);
         // The highlights belong to the square the hero leaves; they come back when it stops.
         level.ClearTileHighlights();
         actionBarPanel.UpdateEnabledActions();
@@ -849,7 +823,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     /// </summary>
     public void AttackEnemy(LevelCharacter target, string attackerAnimation, XQConsts.AttackTypes attackType)
     {
-        LevelCharacter attacker = selectedHero;
+        LevelCharacter attacker = SelectedHero;
         if (!IsPlayerTurn() || attacker == null || target == null || !attacker.HasAttackOrSearchActions())
         {
             return;
@@ -987,7 +961,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     {
         try
         {
-            if (!IsPlayerTurn() || selectedHero == null || !selectedHero.HasAttackOrSearchActions())
+            if (!IsPlayerTurn() || SelectedHero == null || !SelectedHero.HasAttackOrSearchActions())
             {
                 return;
             }
@@ -1012,7 +986,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
         try
         {
             spellDetailsPanel.Hide();
-            LevelCharacter caster = selectedHero;
+            LevelCharacter caster = SelectedHero;
             if (!IsPlayerTurn() || caster == null || spell == null || !caster.HasAttackOrSearchActions())
             {
                 return;
@@ -1026,7 +1000,6 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
             else if (level.HighlightSpellTargets(caster, spell))
             {
                 pendingSpell = spell;
-                pendingSpellCaster = caster;
             }
             else
             {
@@ -1045,15 +1018,12 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     /// </summary>
     public void CastSpellOnTarget(LevelCharacter target)
     {
-        if (!IsPlayerTurn() || pendingSpell == null || pendingSpellCaster == null || !pendingSpellCaster.IsPlaying)
+        if (!IsPlayerTurn() || pendingSpell == null || SelectedHero == null || !SelectedHero.IsPlaying)
         {
             return;
         }
 
-        GameCardSpell spell = pendingSpell;
-        LevelCharacter caster = pendingSpellCaster;
-        ClearPending();
-        CastSpell(caster, target, spell);
+        CastSpell(SelectedHero, target, pendingSpell);
         RefreshSelectedHero();
     }
 
@@ -1070,7 +1040,6 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
         float delay = CPU_NEXT_ACTION_SEC;
         if (spell != null)
         {
-            level.ClearTileHighlights();
             OpenEnemySpellDialog(spell, true, true);
             delay = CastSpell(enemy, target, spell);
         }
@@ -1167,7 +1136,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     {
         try
         {
-            LevelCharacter hero = selectedHero;
+            LevelCharacter hero = SelectedHero;
             if (!IsPlayerTurn() || hero == null || !hero.IsHero || hero.IsTransformed ||
                 !hero.HasAttackOrSearchActions() || !level.IsSearchSecretsOrTreasuresAllowed(hero))
             {
@@ -1196,7 +1165,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     /// </summary>
     public void SearchItem(LevelItem item)
     {
-        LevelCharacter hero = selectedHero;
+        LevelCharacter hero = SelectedHero;
         if (!IsPlayerTurn() || hero == null || !hero.IsHero || item == null || item.HasBeenSearched)
         {
             return;
@@ -1285,7 +1254,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
             }
 
             itemDetailsPanel.SetCurrentMode(XQConsts.ItemDetailsModes.GamePickup, XQConsts.HeroesModes.Game);
-            itemDetailsPanel.SetCurrentHero(selectedHero as Hero);
+            itemDetailsPanel.SetCurrentHero(SelectedHero as Hero);
             itemDetailsPanel.SetCurrentItem(card, 0);
             itemDetailsPanel.Show();
         }
@@ -1305,7 +1274,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     /// </summary>
     public void DisarmTrap(LevelItem item)
     {
-        LevelCharacter hero = selectedHero;
+        LevelCharacter hero = SelectedHero;
         if (!IsPlayerTurn() || hero == null || !hero.IsHero || item == null || !hero.HasAttackOrSearchActions())
         {
             return;
@@ -1320,13 +1289,9 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
         AchievementContext.DiceRolled();
         hero.SetHasAttacked(false);
 
-        float resultDelay = GetResultDelay(true);
         if (disarm.DisarmResult.Result >= 2)
         {
-            level.RemoveTrap(item, false);
-            hero.CreateEffectDisarmTrap();
-            hero.IncreasePlayerGold(hero, LevelHelper.GetGoldPerDisarmTrap(hero, false), resultDelay);
-            AchievementContext.TrapDisarmed();
+            AutoDisarmTrap(hero, item, false, GetResultDelay(true));
         }
         else if (disarm.DisarmResult.Result == 1)
         {
@@ -1334,23 +1299,21 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
         }
         else
         {
-            level.RemoveTrap(item, true);
-            hero.CreateEffectTrap();
-            level.RemoveCharacterLife(hero, null, LevelHelper.GetTrapDamage(true), null);
-            AchievementContext.TrapArmed();
+            TriggerTrap(hero, item, true);
         }
 
         RefreshSelectedHero();
     }
 
     /// <summary>
-    /// A character stepped on a hidden trap: it goes off and hurts the character.
+    /// A character stepped on a hidden trap, or a hero's disarm set it off: it goes off and hurts
+    /// the character.
     /// </summary>
-    public void TriggerTrap(LevelCharacter character, LevelItem item)
+    public void TriggerTrap(LevelCharacter character, LevelItem item, bool isExplodedOnDisarm = false)
     {
         level.RemoveTrap(item, true);
         character.CreateEffectTrap();
-        level.RemoveCharacterLife(character, null, LevelHelper.GetTrapDamage(false), null);
+        level.RemoveCharacterLife(character, null, LevelHelper.GetTrapDamage(isExplodedOnDisarm), null);
         if (!character.IsMonster)
         {
             AchievementContext.TrapArmed();
@@ -1358,13 +1321,14 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     }
 
     /// <summary>
-    /// A character able to pass over traps stepped on one: it is disarmed for a little gold.
+    /// A trap is disarmed for gold: a character able to pass over traps stepped on it (auto, a
+    /// little less gold), or a hero's disarm dice won (the gold shown after goldDelay seconds).
     /// </summary>
-    public void AutoDisarmTrap(LevelCharacter character, LevelItem item)
+    public void AutoDisarmTrap(LevelCharacter character, LevelItem item, bool isAutoDisarm = true, float goldDelay = 0f)
     {
         level.RemoveTrap(item, false);
         character.CreateEffectDisarmTrap();
-        character.IncreasePlayerGold(character, LevelHelper.GetGoldPerDisarmTrap(character, true), 0f);
+        character.IncreasePlayerGold(character, LevelHelper.GetGoldPerDisarmTrap(character, isAutoDisarm), goldDelay);
         AchievementContext.TrapDisarmed();
     }
 
@@ -1376,7 +1340,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     {
         try
         {
-            Hero hero = selectedHero as Hero;
+            Hero hero = SelectedHero as Hero;
             if (!IsPlayerTurn() || hero == null || hero.IsTransformed)
             {
                 return;
@@ -1531,7 +1495,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     private void ShowEventText(LevelCharacter character, string text)
     {
         eventTexts.Enqueue(new KeyValuePair<LevelCharacter, string>(character, text));
-        if (!isEventTextShown)
+        if (!eventTextPanel.gameObject.activeSelf)
         {
             ShowNextEventText();
         }
@@ -1542,21 +1506,14 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
         if (eventTexts.Count > 0)
         {
             KeyValuePair<LevelCharacter, string> next = eventTexts.Dequeue();
-            isEventTextShown = true;
             eventTextPanel.gameObject.SetActive(true);
             eventTextPanel.SetText(next.Key, next.Value);
         }
         else
         {
-            isEventTextShown = false;
             isEventShowing = false;
             eventTextPanel.gameObject.SetActive(false);
         }
-    }
-
-    private void EventText_ShowTextCompleted()
-    {
-        ShowNextEventText();
     }
 
     /// <summary>
@@ -1809,7 +1766,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
         LevelSquare[][] liveSquares = level.Squares;
         try
         {
-            level.Squares = CopySquaresForSave(liveSquares);
+            level.Squares = ObjectHelper<LevelSquare[][]>.Clone(liveSquares);
             level.PrepareForSave();
             Dungeon.Level = level.GetSaveStatus();
         }
@@ -1820,37 +1777,6 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
 
         Dungeon.SavesCount++;
         XQContext.SaveCurrentSlot();
-    }
-
-    /// <summary>
-    /// A grid of new squares holding what a square saves (type, place, tile, item, sight), since
-    /// PrepareForSave empties cells and shared references in place.
-    /// </summary>
-    private static LevelSquare[][] CopySquaresForSave(LevelSquare[][] squares)
-    {
-        LevelSquare[][] copy = new LevelSquare[squares.Length][];
-        for (int r = 0; r < squares.Length; r++)
-        {
-            copy[r] = new LevelSquare[squares[r].Length];
-            for (int c = 0; c < squares[r].Length; c++)
-            {
-                LevelSquare square = squares[r][c];
-                if (square != null)
-                {
-                    LevelSquare saved = new LevelSquare();
-                    saved.SquareType = square.SquareType;
-                    saved.Location = square.Location;
-                    saved.Row = square.Row;
-                    saved.Col = square.Col;
-                    saved.Tile = square.Tile;
-                    saved.Item = square.Item;
-                    saved.IsVisibleToHeroes = square.IsVisibleToHeroes;
-                    copy[r][c] = saved;
-                }
-            }
-        }
-
-        return copy;
     }
 
     #endregion
@@ -1871,8 +1797,8 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
         musicPlayer.PauseMusic();
         isPaused = true;
 
-        GameObject heroesScreen = Instantiate(heroesManagementPrefab);
-        heroesScreen.GetComponent<HeroesManagementScene>();
+        // A blank placeholder prefab gains its HeroesManagementScene here; the real one carries it.
+        Instantiate(heroesManagementPrefab).GetComponent<HeroesManagementScene>();
         SetActive(false);
     }
 
@@ -1903,9 +1829,9 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
             }
 
             UpdateHeroesList();
-            if (selectedHero != null && selectedHero.IsPlaying)
+            if (SelectedHero != null && SelectedHero.IsPlaying)
             {
-                SelectCharacter(selectedHero, false);
+                SelectCharacter(SelectedHero, false);
             }
         }
         catch (Exception ex)
@@ -1931,10 +1857,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     /// </summary>
     public void UpdateCharsActions()
     {
-        if (actionBarPanel != null)
-        {
-            actionBarPanel.UpdateCharsActions();
-        }
+        actionBarPanel.UpdateCharsActions();
     }
 
     /// <summary>
@@ -1953,7 +1876,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
     {
         List<LevelCharacter> characters = level.Heroes.Where(c => c.IsHero || c.IsPlaying).ToList();
         actionBarPanel.heroesListPanel.SetChars(characters);
-        actionBarPanel.heroesListPanel.SetSelectedChar(selectedHero);
+        actionBarPanel.heroesListPanel.SetSelectedChar(SelectedHero);
         actionBarPanel.heroesListPanel.UpdateCharsStats();
         actionBarPanel.heroesListPanel.UpdateCharsActions();
     }
@@ -1963,7 +1886,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
         if (state == UIWindow.VisualState.Hidden)
         {
             InputContext.IsEscKeyConsumed = true;
-            if (actionBarPanel != null && isStarted)
+            if (isStarted)
             {
                 actionBarPanel.UpdateEnabledActions();
             }
