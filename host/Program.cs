@@ -1,7 +1,7 @@
 // The start. It plays the Unity player's part and no more: it loads the first scene ("MainMenuScene") through the
 // engine stand-in's SceneManager, runs the player loop, and turns typed lines into what a player does on a device
 // (a button click, a touch on a board square, the back key), running the loop for a moment of game time after each.
-// `show` prints the screen as text. Debug.Log output goes to stderr (XQUEST_QUIET=1 silences the Log lines).
+// `show` prints the screen as text.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -27,7 +27,7 @@ internal static class Program
         while ((line = Console.ReadLine()) != null)
         {
             string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0 || words[0].StartsWith("#")) continue;
+            if (words.Length == 0) continue;
             if (Console.IsInputRedirected) Console.WriteLine("> " + line.Trim());
             try
             {
@@ -39,7 +39,7 @@ internal static class Program
                     case "tap": EasyTouch.RaiseSimpleTap(SquareVisual(words)); break;
                     case "doubletap": EasyTouch.RaiseDoubleTap(SquareVisual(words)); break;
                     case "back": Input.PressKey(KeyCode.Escape); break;
-                    case "wait": Player.Run(float.Parse(Arg(words, 1), CultureInfo.InvariantCulture)); continue;
+                    case "wait": Player.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); continue;
                     default: throw new ArgumentException("unknown command '" + words[0] + "' (show, call, tap, doubletap, back, wait, quit)");
                 }
                 Player.Run(Moment);
@@ -51,12 +51,6 @@ internal static class Program
             }
         }
         return 0;
-    }
-
-    private static string Arg(string[] words, int i)
-    {
-        if (i >= words.Length) throw new ArgumentException("'" + words[0] + "' needs more arguments");
-        return words[i];
     }
 
     /// <summary>The root objects of the loaded scenes (DontDestroyOnLoad too), in creation order.</summary>
@@ -78,12 +72,10 @@ internal static class Program
         }
     }
 
-    /// <summary>The live components whose type (or a base type) has the name, in hierarchy order.</summary>
+    /// <summary>The live components of the type with the name, in hierarchy order.</summary>
     private static List<Component> ComponentsNamed(string typeName)
     {
-        return Hierarchy().SelectMany(g => g.GetComponents<Component>())
-            .Where(c => { for (Type t = c.GetType(); t != null; t = t.BaseType) if (t.Name == typeName) return true; return false; })
-            .ToList();
+        return Hierarchy().SelectMany(g => g.GetComponents<Component>()).Where(c => c.GetType().Name == typeName).ToList();
     }
 
     /// <summary>The N-th (from 0) live component of the type, or the one on the object named N.</summary>
@@ -99,25 +91,18 @@ internal static class Program
     /// <summary>call Type[.N].Method args…: the method of the N-th live component of the type (N from 0).</summary>
     private static void Call(string[] words)
     {
-        string[] target = Arg(words, 1).Split('.');
-        if (target.Length < 2 || target.Length > 3) throw new ArgumentException("write call Type[.N].Method args…");
+        string[] target = words[1].Split('.');
         Component comp = Find(target[0], target.Length == 3 ? target[1] : "0");
         string[] args = words.Skip(2).ToArray();
-        MethodInfo method = comp.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-            .Where(m => m.Name == target[target.Length - 1])
-            .OrderBy(m => m.GetParameters().Length == args.Length ? 0 : 1)
-            .FirstOrDefault(m => args.Length <= m.GetParameters().Length && args.Length >= m.GetParameters().Count(p => !p.HasDefaultValue));
-        if (method == null) throw new ArgumentException(comp.GetType().Name + " has no public method " + target[target.Length - 1] + " taking " + args.Length + " arguments");
-        ParameterInfo[] ps = method.GetParameters();
-        object[] values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
-        object result = method.Invoke(comp, values);
-        if (method.ReturnType != typeof(void)) Console.WriteLine("= " + (result ?? "null"));
+        MethodInfo method = comp.GetType().GetMethods().FirstOrDefault(m => m.Name == target[^1] && m.GetParameters().Length == args.Length);
+        if (method == null) throw new ArgumentException(comp.GetType().Name + " has no public method " + target[^1] + " taking " + args.Length + " arguments");
+        method.Invoke(comp, method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray());
     }
 
+    /// <summary>An argument as a button's click passes one: a string (`_` for a space), a number, a bool or a component.</summary>
     private static object Convert(string s, Type type)
     {
-        if (type == typeof(string)) return s == "null" ? null : s.Replace('_', ' ');
-        if (type.IsEnum) return Enum.Parse(type, s, true);
+        if (type == typeof(string)) return s.Replace('_', ' ');
         if (typeof(Component).IsAssignableFrom(type))
         {
             string[] t = s.Split('.');
@@ -128,19 +113,14 @@ internal static class Program
 
     private static Level CurrentLevel()
     {
-        Level level = GameScene.Instance != null ? GameScene.Instance.level : null;
-        if (level == null) level = Level.Instance;
-        return level != null && level.Squares != null ? level : null;
+        return Level.Instance != null && Level.Instance.Squares != null ? Level.Instance : null;
     }
 
     private static GameObject SquareVisual(string[] words)
     {
-        Level level = CurrentLevel();
-        if (level == null) throw new InvalidOperationException("no dungeon is on");
-        int row = int.Parse(Arg(words, 1)), col = int.Parse(Arg(words, 2));
-        if (row < 0 || row >= level.Squares.Length || col < 0 || col >= level.Squares[row].Length) throw new ArgumentException("no square " + row + " " + col);
-        LevelSquare square = level.Squares[row][col];
-        if (square == null || square.Visual == null) throw new ArgumentException("square " + row + " " + col + " has no visual (a wall line)");
+        Level level = CurrentLevel() ?? throw new InvalidOperationException("no dungeon is on");
+        LevelSquare square = level.Squares[int.Parse(words[1])][int.Parse(words[2])];
+        if (square == null || square.Visual == null) throw new ArgumentException("square " + words[1] + " " + words[2] + " has no visual (a wall line)");
         return square.Visual.gameObject;
     }
 
@@ -200,7 +180,6 @@ internal static class Program
         if (r1 < 0) return;
         r0 = Math.Max(0, r0 - 1); c0 = Math.Max(0, c0 - 1); r1++; c1++;
         var heroes = level.Heroes ?? new List<LevelCharacter>();
-        var highlights = new SortedDictionary<string, int>();
         // Squares sit at even rows and columns, the lines between them (walls, doors) at odd ones: each even
         // column's number stands above it, spilling over the odd column to its right.
         sb.Append("     ");
@@ -211,13 +190,7 @@ internal static class Program
             sb.Append(r.ToString().PadLeft(4) + " ");
             for (int c = c0; c <= c1 && c < sq[r].Length; c++)
             {
-                LevelSquare s = sq[r][c];
-                if (s != null && s.HighlightStatus != LevelSquare.HighlightStatuses.None)
-                {
-                    string k = s.HighlightStatus.ToString();
-                    highlights[k] = highlights.TryGetValue(k, out int n) ? n + 1 : 1;
-                }
-                sb.Append(Cell(s, heroes));
+                sb.Append(Cell(sq[r][c], heroes));
             }
             sb.Append('\n');
         }
@@ -226,7 +199,6 @@ internal static class Program
             + "          (a highlighted monster, item or door shows in upper case, a door as D)\n");
         for (int i = 0; i < heroes.Count; i++)
             if (heroes[i].IsHero) sb.Append("  " + (i + 1) + " " + heroes[i].Name + (heroes[i].Status == XQConsts.CharStatuses.Normal ? "" : " (" + heroes[i].Status + ")") + "\n");
-        if (highlights.Count > 0) sb.Append("  highlighted: " + string.Join(", ", highlights.Select(h => h.Key + " " + h.Value)) + "\n");
     }
 
     private static char Cell(LevelSquare s, List<LevelCharacter> heroes)

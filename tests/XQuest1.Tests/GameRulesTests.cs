@@ -1,18 +1,34 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Zenvodor.XQuest1.Common;
+using Zenvodor.XQuest1.Domain.Quest;
+using Zenvodor.XQuest1.Engine;
+using Zenvodor.XQuest1.Engine.Autogen;
 using Zenvodor.XQuest1.Items;
+using Zenvodor.XQuest1.Scenes;
 using static Zenvodor.XQuest1.Common.XQConsts;
 using HL = Zenvodor.XQuest1.LevelSquare.HighlightStatuses;
 
 namespace XQuest1.Tests
 {
-    /// <summary>The rules the dungeon's jobs rest on, on the test quest's levels (see DungeonTest).</summary>
+    /// <summary>The rules the dungeon's jobs rest on: the generated dungeon, then the test quest's levels (see DungeonTest).</summary>
     public class GameRulesTests : DungeonTest
     {
+        [Fact]
+        public void RandomDungeonHoldsStartSquaresAnExitAndEnemies()
+        {
+            var level = new EditorLevelInfo { AutogenOptions = new GeneratorOptions { RoomsCount = 9, DifficultyLevel = 1, CorridorsFactor = 1 } };
+
+            LevelHelper.LoadRandomLevel(level);
+
+            var items = level.MapItems.SelectMany(r => r).Where(m => m.Item != null).Select(m => m.Item).ToList();
+            Assert.Equal(4, items.Count(i => i.ItemType == EditorItem.EditorItemTypes.Character && i.Name.StartsWith("start")));
+            Assert.Single(items, i => i.Name == "exit01");
+            Assert.Contains(items, i => i.ItemType == EditorItem.EditorItemTypes.Character && !i.Name.StartsWith("start"));
+        }
+
         /// <summary>The damage dealt is the attack result shown less the defence result shown, never below zero.</summary>
         [Theory]
         [InlineData(2, true)]
@@ -114,8 +130,7 @@ namespace XQuest1.Tests
             Player.Run(1f);
 
             XQContext.LoadSavedSlot(XQContext.Slots.SavedSlotsInfos.Single());
-            SceneManager.LoadScene("GameScene");
-            Player.Run(0.5f);
+            Open<GameScene>("GameScene");
             Assert.False(G.IsPlayerTurn());
             for (int i = 0; i < 30 && !G.IsPlayerTurn(); i++) Player.Run(1f);
 

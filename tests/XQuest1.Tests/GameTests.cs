@@ -1,12 +1,10 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Zenvodor.XQuest1;
 using Zenvodor.XQuest1.Common;
 using Zenvodor.XQuest1.Domain.Cards;
 using Zenvodor.XQuest1.Domain.Status;
-using Zenvodor.XQuest1.Engine;
 using Zenvodor.XQuest1.Items;
 using Zenvodor.XQuest1.Scenes;
 using static Zenvodor.XQuest1.Common.XQConsts;
@@ -33,18 +31,13 @@ namespace XQuest1.Tests
         /// TeamSelectionScene's Continue with these heroes (barbarian and paladin by default) on a quest whose dungeons
         /// before this one are done, then the dungeon.
         /// </summary>
-        protected static void StartDungeon(int gameMode = 0, int dungeon = 1, params HeroesTypes[] team)
+        protected void StartDungeon(int gameMode = 0, int dungeon = 1, params HeroesTypes[] team)
         {
-            if (team.Length == 0) team = new[] { HeroesTypes.barbarian, HeroesTypes.paladin };
-            XQContext.Initialize();
-            var heroes = XQContext.GetAllHeroes().Where(h => team.Contains(h.HeroType)).ToList();
-            heroes.ForEach(h => h.IsSelected = true);
-            XQContext.CreateNewGameSlot(gameMode, QuestsHelper.GetEmbeddedQuestInfo("PlayTest"), heroes);
+            SaveNewSlot("PlayTest", gameMode, team.Length == 0 ? new[] { HeroesTypes.barbarian, HeroesTypes.paladin } : team);
             XQContext.Slot.QuestStatus.LastCompletedDungeonNumber = dungeon - 1;
             XQContext.Slot.QuestStatus.InitAfterLoad();
             XQContext.SaveCurrentSlot();
-            SceneManager.LoadScene("GameScene");
-            Player.Run(1f);
+            Open<GameScene>("GameScene", 1f);
         }
 
         /// <summary>The square of a level tile (the map starts 4 cells in, tiles sit on even cells).</summary>
@@ -296,8 +289,7 @@ namespace XQuest1.Tests
             Assert.Equal("MainMenuScene", ActiveScene);
 
             XQContext.LoadSavedSlot(XQContext.Slots.SavedSlotsInfos.Single());
-            SceneManager.LoadScene("GameScene");
-            Player.Run(1f);
+            Open<GameScene>("GameScene", 1f);
             Assert.True(At(Paladin, 1, 1) && At(Barbarian, 0, 0));
             Assert.Equal(steps, Paladin.CurrentMovementSteps);
             Assert.Same(Paladin, Sq(1, 1).Character);

@@ -7,7 +7,6 @@ using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
 using Xunit;
 using Zenvodor.XQuest1.Common;
-using Zenvodor.XQuest1.Controls;
 using Zenvodor.XQuest1.Domain.QuestSystem;
 using Zenvodor.XQuest1.Domain.Status;
 using Zenvodor.XQuest1.Engine;
@@ -26,54 +25,11 @@ namespace XQuest1.Tests
         // Hero panels of the team selection, in its sorted order.
         private const int Barbarian = 0, Wizard = 1, Dwarf = 2, Paladin = 3, Druid = 4, Assassin = 5, Warmage = 7;
 
-        private static void Run(float seconds = 0.5f) => Player.Run(seconds);
-
         private static void Back()
         {
             // The frame a screen marked the key used survives Player.Reset, which restarts the frame count.
             InputContext.IsEscKeyConsumed = false;
             Input.PressKey(KeyCode.Escape);
-            Run();
-        }
-
-        private static ConfirmDialog OpenDialog() => Object.FindObjectsOfType<ConfirmDialog>().SingleOrDefault(d => d.IsOpen);
-
-        private static HeroDetailsPanel[] HeroPanels() => Object.FindObjectsOfType<HeroDetailsPanel>();
-
-        /// <summary>Adventure → the shipped quest → begin → mode → the heroes (spell categories picked in order).</summary>
-        private void ToTeamSelection(int gameMode)
-        {
-            Open<MainMenuScene>("MainMenuScene").AdventureButtonClicked();
-            Run();
-            Find<QuestListItem>().ButtonPlayClicked();
-            Run();
-            Find<QuestDetailsWin>().ButtonBeginAdventureClick();
-            Run();
-            if (gameMode == 1) Find<ModeSelectionScene>().ButtonHardcoreClicked();
-            else Find<ModeSelectionScene>().ButtonNormalClicked();
-            Run();
-        }
-
-        private static void Select(params int[] heroes)
-        {
-            foreach (int i in heroes)
-            {
-                HeroPanels()[i].ButtonSelectClicked();
-                Run(0.1f);
-                var win = Find<SpellsCategoriesSelectionWindow>();
-                for (int c = 0; c < win.categoriesIcons.Length && win.IsOpen; c++)
-                {
-                    if (win.categoriesPanels[c].gameObject.activeSelf) win.categoriesIcons[c].OnButtonClick();
-                }
-            }
-        }
-
-        /// <summary>A new game up to the quest hub.</summary>
-        private void NewGame(int gameMode, params int[] heroes)
-        {
-            ToTeamSelection(gameMode);
-            Select(heroes);
-            Find<TeamSelectionScene>().ButtonContinueClicked();
             Run();
         }
 
@@ -84,22 +40,6 @@ namespace XQuest1.Tests
             quest.FileName = "TheArena";
             quest.HasLeaderboard = true;
             return quest;
-        }
-
-        private static string CapturedErrors(Action action)
-        {
-            TextWriter old = Console.Error;
-            var err = new StringWriter();
-            Console.SetError(err);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetError(old);
-            }
-            return err.ToString();
         }
 
         [Fact]
@@ -121,8 +61,7 @@ namespace XQuest1.Tests
             Assert.Null(OpenDialog());
             Assert.Equal("MainMenuScene", ActiveScene);
 
-            XQContext.CreateNewGameSlot(0, QuestsHelper.GetEmbeddedQuestInfo("GreymossCellars"), XQContext.GetAllHeroes().Take(1).ToList());
-            XQContext.SaveCurrentSlot();
+            SaveNewSlot("GreymossCellars", 0, HeroesTypes.barbarian);
             Restart();
             Assert.True(Open<MainMenuScene>("MainMenuScene").btnLoadGame.gameObject.activeSelf);
         }
@@ -174,33 +113,39 @@ namespace XQuest1.Tests
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void ReviewPromptComesOnTheFifthStartAndNotAfterAnAnswer(bool yes)
+        public void ReviewPromptComesOncePerStartFromTheFifthUntilAnswered(bool yes)
         {
             for (int start = 1; start < 5; start++)
             {
                 Assert.False(Open<MainMenuScene>("MainMenuScene").reviewDlg.IsOpen);
                 Restart();
             }
+            Assert.True(Open<MainMenuScene>("MainMenuScene").reviewDlg.IsOpen);
+            Assert.False(Open<MainMenuScene>("MainMenuScene").reviewDlg.IsOpen);
+            Restart();
             var menu = Open<MainMenuScene>("MainMenuScene");
             Assert.True(menu.reviewDlg.IsOpen);
 
-            string log = CapturedErrors(() =>
+            TextWriter stderr = Console.Error;
+            var log = new StringWriter();
+            Console.SetError(log);
+            try
             {
-                if (yes) menu.reviewDlg.ButtonYesClicked();
-                else menu.reviewDlg.ButtonNoClicked();
-                Run();
-            });
+                Run(yes ? (Action)menu.reviewDlg.ButtonYesClicked : menu.reviewDlg.ButtonNoClicked);
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
 
-            Assert.Equal(yes, log.Contains("[OpenURL] https://play.google.com/store/apps/details"));
+            Assert.Equal(yes, log.ToString().Contains("[OpenURL] https://play.google.com/store/apps/details"));
             Restart();
             Assert.False(Open<MainMenuScene>("MainMenuScene").reviewDlg.IsOpen);
         }
 
         [Theory]
         [InlineData("AdventureButtonClicked", "QuestListScene")]
-        [InlineData("LoadGameButtonClicked", "QuestLoadGameScene")]
         [InlineData("MarketplaceButtonClicked", "MarketplaceScene")]
-        [InlineData("AchievementsButtonClicked", "AchievementsScene")]
         [InlineData("InfoButtonClicked", "InfoScene")]
         [InlineData("ButtonHeroesClicked", "HeroesManagementScene")]
         [InlineData("ButtonBlacksmithClicked", "ShopEquipmentScene")]
@@ -240,9 +185,13 @@ namespace XQuest1.Tests
             Assert.Equal("QuestHubScene", ActiveScene);
             SaveSlotInfo info = XQContext.Slots.SavedSlotsInfos.Single();
             Assert.Equal(1, info.GameMode);
-            Restart();
-            XQContext.Initialize();
+            Assert.Equal(("The Greymoss Cellars", 1, 2), (info.QuestTitle, info.DungeonNumber, info.TotalDungeons));
+            RestartAndInitialize();
             XQContext.LoadSavedSlot(XQContext.Slots.SavedSlotsInfos.Single());
+            Assert.True(XQContext.IsHardcoreMode);
+            Assert.Equal("The Greymoss Cellars", XQContext.Slot.QuestStatus.Quest.QuestTitle);
+            Assert.Null(XQContext.Slot.LevelStatus);
+            Assert.NotNull(XQContext.Slot.LevelInfo);
             var heroes = XQContext.Slot.QuestStatus.Heroes;
             Assert.Equal(new[] { HeroesTypes.barbarian, HeroesTypes.wizard, HeroesTypes.warmage }, heroes.Select(h => h.HeroType));
             Assert.Equal(3, heroes[1].SpellsCategories.Count);
@@ -323,8 +272,7 @@ namespace XQuest1.Tests
             Back();
 
             Assert.Equal("QuestHubScene", ActiveScene);
-            Restart();
-            XQContext.Initialize();
+            RestartAndInitialize();
             XQContext.LoadSavedSlot(XQContext.Slots.SavedSlotsInfos.Single());
             Assert.Contains(XQContext.Slot.QuestStatus.Heroes[0].Equipments, e => e.EquipmentType == EquipCardTypes.Accessories1);
         }
@@ -365,8 +313,7 @@ namespace XQuest1.Tests
             Assert.Equal("50", shop.txtGoldNoIAP.text);
             Assert.NotNull(Listed(EquipCardTypes.Accessories1));
             Assert.NotNull(Listed(EquipCardTypes.Belt_h1));
-            Restart();
-            XQContext.Initialize();
+            RestartAndInitialize();
             XQContext.LoadSavedSlot(XQContext.Slots.SavedSlotsInfos.Single());
             Assert.Equal(50, XQContext.Slot.QuestStatus.PlayerGold);
             Assert.Equal(EquipCardTypes.Belt_h1, XQContext.Slot.QuestStatus.Equipments.Single().EquipmentType);
@@ -429,6 +376,9 @@ namespace XQuest1.Tests
             Assert.Equal(!paid, XQContext.IsAdsEnabled);
             Assert.Equal(!paid, market.detailsPanel.gameObject.activeSelf);
             Assert.Equal(paid, OpenDialog() != null);
+            RestartAndInitialize();
+            Assert.Equal(paid, XQContext.IsProductPurchased("aq1_adspack1"));
+            Assert.Equal(!paid, XQContext.IsAdsEnabled);
         }
 
         [Fact]

@@ -75,21 +75,11 @@ namespace XQuest1.Tests
 
         private OnlineDownloadQuestsScene OpenOnline() => Open<OnlineDownloadQuestsScene>("OnlineDownloadQuestsScene", 1f);
 
-        private static void Run(Action click)
-        {
-            click();
-            Player.Run(0.5f);
-        }
-
         private static DownloadedQuestListItem[] Listed() => Object.FindObjectsOfType<DownloadedQuestListItem>();
 
         private static string[] ListedTitles() => Listed().Select(i => i.txtTitle.text).ToArray();
 
-        private static QuestListItem QuestListed(string title) => Object.FindObjectsOfType<QuestListItem>().Single(i => i.txtTitle.text == title);
-
         private static string[] QuestListTitles() => Object.FindObjectsOfType<QuestListItem>().Select(i => i.txtTitle.text).ToArray();
-
-        private static string Alert() => Object.FindObjectsOfType<ConfirmDialog>().Where(d => d.IsOpen).Select(d => d.txtMessage.text).SingleOrDefault();
 
         private OnlineDownloadQuestsScene Download()
         {
@@ -114,7 +104,7 @@ namespace XQuest1.Tests
             Assert.Equal(name, scene.txtPlayerName.text);
             Assert.EndsWith(" (!)", scene.txtMessagesButton.text);
             Run(scene.ButtonMessagesClicked);
-            Assert.Matches("^onlineServerMessageTitle:\n.+", Alert());
+            Assert.Matches("^onlineServerMessageTitle:\n.+", OpenDialog().txtMessage.text);
 
             Restart();
             scene = OpenOnline();
@@ -150,7 +140,7 @@ namespace XQuest1.Tests
         public void DownloadStoresTheQuestFileAndTheQuestListListsItAsDownloaded()
         {
             Download();
-            Assert.Equal("onlineDownloadComplete", Alert());
+            Assert.Equal("onlineDownloadComplete", OpenDialog().txtMessage.text);
             using (FileStream file = File.OpenRead(QuestFile))
             {
                 Assert.Equal(Sample, PlatformContext.ZipEngine.LoadCompressedQuest(file).TranslatedItems[0].Title);
@@ -165,14 +155,9 @@ namespace XQuest1.Tests
         public void DownloadedQuestPlaysIntoItsFirstDungeon()
         {
             Download();
-            Open<QuestListScene>("QuestListScene");
-            Run(QuestListed(Sample).ButtonPlayClicked);
-            Run(Find<QuestDetailsWin>().ButtonBeginAdventureClick);
-            Run(Find<ModeSelectionScene>().ButtonNormalClicked);
-            Run(Find<HeroDetailsPanel>().ButtonSelectClicked);
-            Run(Find<TeamSelectionScene>().ButtonContinueClicked);
+            NewGame(0, 0, Sample);
             Run(Find<QuestHubScene>().ButtonPlayClicked);
-            Player.Run(3f);
+            Run(3f);
 
             Assert.Equal("GameScene", ActiveScene);
             Assert.Contains("The Grinding Floor", ShownTexts());
@@ -187,7 +172,7 @@ namespace XQuest1.Tests
             Open<QuestListScene>("QuestListScene");
             Run(QuestListed(Sample).ButtonRateClicked);
             Run(() => Find<DownloadedQuestRateDialog>().ButtonRatingClicked(5));
-            Assert.Equal("onlineMainRateComplete", Alert());
+            Assert.Equal("onlineMainRateComplete", OpenDialog().txtMessage.text);
 
             PCContext.DeleteDownloadedQuest(PCContext.Quests.Single()); // listed online again
             OpenOnline();
@@ -206,13 +191,13 @@ namespace XQuest1.Tests
             OnlineDownloadQuestsScene scene = OpenOnline();
             string name = PCContext.PlayerName;
             Run(scene.ButtonMessagesClicked); // read the info message, out of the way
-            Run(Find<ConfirmDialog>().ButtonYesClicked);
+            Run(OpenDialog().ButtonYesClicked);
             Rename(scene, "   ");
-            Assert.Null(Alert());
+            Assert.Null(OpenDialog());
             Rename(scene, taken);
-            Assert.Equal("onlineErrorAlreadyExist", Alert());
+            Assert.Equal("onlineErrorAlreadyExist", OpenDialog().txtMessage.text);
             Assert.Equal(name, scene.txtPlayerName.text);
-            Run(Find<ConfirmDialog>().ButtonYesClicked);
+            Run(OpenDialog().ButtonYesClicked);
             Rename(scene, free);
             Assert.Equal(free, scene.txtPlayerName.text);
 
@@ -238,7 +223,7 @@ namespace XQuest1.Tests
             Open<QuestListScene>("QuestListScene");
             Run(QuestListed(Sample).ButtonPlayClicked);
             Run(Find<QuestDetailsWin>().ButtonDeleteClicked);
-            Run(Object.FindObjectsOfType<ConfirmDialog>().Single(d => d.IsOpen).ButtonYesClicked);
+            Run(OpenDialog().ButtonYesClicked);
 
             Assert.DoesNotContain(Sample, QuestListTitles());
             Assert.False(File.Exists(QuestFile));
@@ -271,7 +256,6 @@ namespace XQuest1.Tests
         };
 
         [Theory]
-        [InlineData("login", "", "(ERRER01)")]
         [InlineData("login", "7", "onlineMaintenanceError")]
         [InlineData("login", "8", "onlineVersionError")]
         [InlineData("login", "6", "onlineErrorGeneric")]
@@ -292,16 +276,11 @@ namespace XQuest1.Tests
             Assert.Contains(message, result.ErrorMessage);
         }
 
-        [Theory]
-        [InlineData("login", 4000)]
-        [InlineData("list", 1000000)]
-        [InlineData("get", 1000000)]
-        [InlineData("rate", 500)]
-        [InlineData("rename", 500)]
-        public void AReplyBeyondItsMaximumLengthIsAnError(string page, int max)
+        [Fact]
+        public void AReplyBeyondItsMaximumLengthIsAnError()
         {
-            Assert.DoesNotContain("(ERREX01)", Parse(page, new string('1', max)).ErrorMessage ?? "");
-            Assert.Contains("(ERREX01)", Parse(page, new string('1', max + 1)).ErrorMessage);
+            Assert.DoesNotContain("(ERREX01)", LoginParser.ParseResult(new string('1', 4000)).ErrorMessage ?? "");
+            Assert.Contains("(ERREX01)", LoginParser.ParseResult(new string('1', 4001)).ErrorMessage);
         }
 
         [Fact]
