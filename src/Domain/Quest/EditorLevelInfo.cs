@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zenvodor.XQuest1.Common;
 using Zenvodor.XQuest1.Engine.Autogen;
 
 namespace Zenvodor.XQuest1.Domain.Quest
@@ -41,33 +40,12 @@ namespace Zenvodor.XQuest1.Domain.Quest
 
         /// <summary>
         /// Gets the translated data in the current language, else the first English one, else the
-        /// first one; null when the level has none.
+        /// first one (the lookup of the quest's own texts); null when the level has none.
         /// </summary>
         public EditorQuestTranslatedData GetCurrentTranslatedData()
         {
-            if (this.TranslatedItems == null)
-            {
-                return null;
-            }
-
-            string currentLang = XQHelper.GetCurrentLanguage();
-            foreach (var transItem in this.TranslatedItems)
-            {
-                if (transItem.CultureId == currentLang)
-                {
-                    return transItem;
-                }
-            }
-
-            foreach (var transItem in this.TranslatedItems)
-            {
-                if ((transItem.CultureId != null) && transItem.CultureId.ToLower().StartsWith("en"))
-                {
-                    return transItem;
-                }
-            }
-
-            return (this.TranslatedItems.Count > 0) ? this.TranslatedItems[0] : null;
+            return (this.TranslatedItems == null) ? null
+                : new EditorQuestInfo { TranslatedItems = this.TranslatedItems }.GetCurrentTranslatedData();
         }
     }
 }
