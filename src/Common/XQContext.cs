@@ -534,9 +534,8 @@ namespace Zenvodor.XQuest1.Common
         {
             bool completedWithSuccess = false;
             int levelNumber = XQContext.Slot.QuestStatus.PlayingDungeonStatus.LevelNumber;
-            // Reaching or passing the last level number ends the quest instead of committing the
-            // dungeon to the quest status, so the final dungeon's gold, heroes and equipment are
-            // never copied back here.
+            // Reaching or passing the last level number ends the quest; the dungeon's gold, stats
+            // and record join the quest status either way.
             if (levelNumber >= XQContext.Slot.QuestStatus.Quest.QuestInfo.LevelsFileNames.Count)
             {
                 completedWithSuccess = true;
@@ -545,13 +544,15 @@ namespace Zenvodor.XQuest1.Common
                 XQContext.Slot.QuestStatus,
                 XQContext.Slot.QuestStatus.PlayingDungeonStatus
             );
+            XQContext.Slot.QuestStatus.PlayerGold = XQContext.Slot.QuestStatus.PlayingDungeonStatus.PlayerGold;
+            XQContext.Slot.QuestStatus.CompletedDungeonStatuses.Add(
+                new CompletedDungeonStatus(XQContext.Slot.QuestStatus.PlayingDungeonStatus)
+            );
+            XQContext.Slot.QuestStatus.Stats =
+                ObjectHelper<QuestStats>.Clone(XQContext.Slot.QuestStatus.PlayingDungeonStatus.Stats);
             if (!completedWithSuccess)
             {
                 XQContext.Slot.QuestStatus.LastCompletedDungeonNumber = levelNumber;
-                XQContext.Slot.QuestStatus.PlayerGold = XQContext.Slot.QuestStatus.PlayingDungeonStatus.PlayerGold;
-                XQContext.Slot.QuestStatus.CompletedDungeonStatuses.Add(
-                    new CompletedDungeonStatus(XQContext.Slot.QuestStatus.PlayingDungeonStatus)
-                );
                 List<Hero> teamHeroes = XQContext.Slot.QuestStatus.PlayingDungeonStatus.Heroes;
 				foreach (Hero hero in teamHeroes) {
                     hero.PrepareForSave(false);
@@ -563,8 +564,6 @@ namespace Zenvodor.XQuest1.Common
                     ObjectHelper<List<Hero>>.Clone(XQContext.Slot.QuestStatus.PlayingDungeonStatus.Heroes);
                 XQContext.Slot.QuestStatus.Equipments =
                     ObjectHelper<List<GameCardEquipment>>.Clone(XQContext.Slot.QuestStatus.PlayingDungeonStatus.Equipments);
-                XQContext.Slot.QuestStatus.Stats =
-                    ObjectHelper<QuestStats>.Clone(XQContext.Slot.QuestStatus.PlayingDungeonStatus.Stats);
                 // PlayingDungeonStatus is cleared before saving so the slot info records
                 // IsPlayingDungeon = false for a finished dungeon.
                 XQContext.Slot.QuestStatus.PlayingDungeonStatus = null;
@@ -579,8 +578,6 @@ namespace Zenvodor.XQuest1.Common
                 // TmpQuestStats is the slot's own Stats object, not a copy, so setting HeroesCount
                 // here also changes the slot's stats.
                 XQContext.TmpQuestStats.HeroesCount = XQContext.Slot.QuestStatus.Heroes.Count;
-                // On quest completion the dungeon status is dropped without copying it back, so
-                // quest-level gold and heroes keep their values from the previous dungeon.
                 XQContext.Slot.QuestStatus.PlayingDungeonStatus = null;
                 XQContext.SaveCurrentSlot();
                 try

@@ -22,7 +22,7 @@ namespace Zenvodor.XQuest1.Engine
         /// spaces&gt;/: the quest file "quest" (EditorQuestInfo JSON) and its dungeons "level1",
         /// "level2"... (EditorLevelInfo JSON).
         /// </summary>
-        private static readonly string[] EMBEDDED_QUESTS = { "GreymossCellars" };
+        private static readonly string[] EMBEDDED_QUESTS = { "TheLostTreasure" };
 
         /// <summary>
         /// Name of the quest file inside an embedded quest's folder.

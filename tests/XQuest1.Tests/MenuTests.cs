@@ -33,14 +33,7 @@ namespace XQuest1.Tests
             Run();
         }
 
-        /// <summary>The shipped quest under a file name that has a leaderboard (only the game's own quests have one).</summary>
-        private static QuestSystemQuest LeaderboardQuest()
-        {
-            QuestSystemQuest quest = QuestsHelper.GetEmbeddedQuestInfo("GreymossCellars");
-            quest.FileName = "TheArena";
-            quest.HasLeaderboard = true;
-            return quest;
-        }
+        private const string ShippedQuest = "TheLostTreasure";
 
         [Fact]
         public void MainMenuShowsLoadOnlyWithASlotAndAsksBeforeQuitting()
@@ -61,7 +54,7 @@ namespace XQuest1.Tests
             Assert.Null(OpenDialog());
             Assert.Equal("MainMenuScene", ActiveScene);
 
-            SaveNewSlot("GreymossCellars", 0, HeroesTypes.barbarian);
+            SaveNewSlot(ShippedQuest, 0, HeroesTypes.barbarian);
             Restart();
             Assert.True(Open<MainMenuScene>("MainMenuScene").btnLoadGame.gameObject.activeSelf);
         }
@@ -185,11 +178,11 @@ namespace XQuest1.Tests
             Assert.Equal("QuestHubScene", ActiveScene);
             SaveSlotInfo info = XQContext.Slots.SavedSlotsInfos.Single();
             Assert.Equal(1, info.GameMode);
-            Assert.Equal(("The Greymoss Cellars", 1, 2), (info.QuestTitle, info.DungeonNumber, info.TotalDungeons));
+            Assert.Equal(("The Lost Treasure of Greymoss", 1, 2), (info.QuestTitle, info.DungeonNumber, info.TotalDungeons));
             RestartAndInitialize();
             XQContext.LoadSavedSlot(XQContext.Slots.SavedSlotsInfos.Single());
             Assert.True(XQContext.IsHardcoreMode);
-            Assert.Equal("The Greymoss Cellars", XQContext.Slot.QuestStatus.Quest.QuestTitle);
+            Assert.Equal("The Lost Treasure of Greymoss", XQContext.Slot.QuestStatus.Quest.QuestTitle);
             Assert.Null(XQContext.Slot.LevelStatus);
             Assert.NotNull(XQContext.Slot.LevelInfo);
             var heroes = XQContext.Slot.QuestStatus.Heroes;
@@ -229,9 +222,8 @@ namespace XQuest1.Tests
         [Fact]
         public void TeamSelectionShowsTheLeaderboardBonusOfASmallerTeam()
         {
-            XQContext.Initialize();
-            XQContext.TmpQuest = LeaderboardQuest();
-            var team = Open<TeamSelectionScene>("TeamSelectionScene");
+            ToTeamSelection(0);
+            var team = Find<TeamSelectionScene>();
             Assert.True(team.txtLeaderboardInfo.gameObject.activeSelf);
 
             Select(Barbarian, Dwarf);
@@ -399,16 +391,54 @@ namespace XQuest1.Tests
         }
 
         [Fact]
+        public void SocialAchievementsListTheUnlockedOneAtFullProgress()
+        {
+            Run(Open<MainMenuScene>("MainMenuScene").AchievementsButtonClicked);
+            AchievementContext.IAPPurchased();
+            var log = new StringWriter();
+            TextWriter stderr = Console.Error;
+            Console.SetError(log);
+            try
+            {
+                Find<AchievementsScene>().OpenSocialAchievementsClick();
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
+            Assert.Contains("aq3_purchiapitem: 100 %", log.ToString());
+        }
+
+        /// <summary>The shipped quest with one hero, each dungeon won at its exit (GameScene.LevelCompleted, Level's call there).</summary>
+        [Fact]
+        public void QuestEndScoresEveryDungeonAndTheLocalScoreOutlastsARestart()
+        {
+            NewGame(0, Barbarian);
+            for (int dungeon = 1; dungeon <= 2; dungeon++)
+            {
+                Run(Find<QuestHubScene>().ButtonPlayClicked);
+                Run(3f);
+                Run(GameScene.Instance.LevelCompleted);
+                Run(3f);
+                Run(GameScene.Instance.levelEndWindow.ButtonContinueClicked);
+                Run(2f);
+            }
+
+            // (500 + 550 gold found) * 3 + (100 - 0 turns) * 100, plus 75% for one hero of the four suggested.
+            Assert.Equal("23,012", Find<QuestEndScene>().txtLeaderboardScore.text);
+            RestartAndInitialize();
+            Assert.Equal(23012, XQContext.LeaderboardsLocalScores.Scores.Single().ScoreValue);
+        }
+
+        [Fact]
         public void LeaderboardWindowShowsTheLocalBestAndTheSocialScores()
         {
             Open<MainMenuScene>("MainMenuScene").AdventureButtonClicked();
             Run();
             var list = Find<QuestListScene>();
-            LeaderboardsHelper.ReportScore(4321, LeaderboardsHelper.GetLeaderboardId(LeaderboardQuest()), ok => { });
+            LeaderboardsHelper.ReportScore(4321, LeaderboardsHelper.GetLeaderboardId(QuestsHelper.GetEmbeddedQuestInfo(ShippedQuest)), ok => { });
 
-            list.leaderboardWin.SetQuest(LeaderboardQuest());
-            list.leaderboardWin.Show();
-            Run();
+            Run(QuestListed("The Lost Treasure of Greymoss").ButtonLeaderboardClicked);
 
             Assert.True(list.leaderboardWin.playerScorePanel.gameObject.activeSelf);
             Assert.Equal("4,321", list.leaderboardWin.playerScorePanel.txtScore.text);
@@ -426,11 +456,11 @@ namespace XQuest1.Tests
                 XQContext.UnlockedItems.UnlockItem("aq1_adspack1");
                 XQContext.IAPPurchased("aq1_adspack1");
             }
-            XQContext.TmpCompletedQuest = LeaderboardQuest();
+            XQContext.TmpCompletedQuest = QuestsHelper.GetEmbeddedQuestInfo(ShippedQuest);
             XQContext.TmpQuestStats = new QuestStats { EnemiesKilled = 2, HeroesCount = 2, TotalTurns = 90 };
             var end = Open<QuestEndScene>("QuestEndScene");
 
-            Assert.Equal("The Greymoss Cellars", end.txtTitle.text);
+            Assert.Equal("The Lost Treasure of Greymoss", end.txtTitle.text);
             Assert.Equal("3,000", end.txtLeaderboardScore.text);
             Assert.Equal(3000, XQContext.LeaderboardsLocalScores.Scores.Single().ScoreValue);
             int shown = Advertisement.ShownCount;

@@ -11,7 +11,7 @@ namespace XQuest1.Tests
 {
     public class SavesTests : GameTest
     {
-        private const string ShippedQuest = "GreymossCellars";
+        private const string ShippedQuest = "TheLostTreasure";
 
         private static void StartNewGame() => SaveNewSlot(ShippedQuest, 0, HeroesTypes.barbarian, HeroesTypes.dwarf);
 
@@ -44,8 +44,8 @@ namespace XQuest1.Tests
         {
             XQContext.Initialize();
             QuestSystemQuest listed = Assert.Single(QuestsHelper.GetAllQuestsForList());
-            Assert.Equal((ShippedQuest, "The Greymoss Cellars", 2), (listed.FileName, listed.QuestTitle, listed.QuestLevelsCount));
-            Assert.False(listed.IsCompleted || listed.HasLeaderboard);
+            Assert.Equal((ShippedQuest, "The Lost Treasure of Greymoss", 2), (listed.FileName, listed.QuestTitle, listed.QuestLevelsCount));
+            Assert.True(listed.HasLeaderboard && !listed.IsCompleted);
             StartNewGame();
             bool questEnded;
             do
@@ -63,6 +63,7 @@ namespace XQuest1.Tests
             Assert.True(quest.IsCompleted);
             Assert.Equal(1, quest.CompletedCount);
             Assert.Equal(ShippedQuest, quest.CompletedStatus.QuestSystemFileName);
+            Assert.Equal(new[] { 1, 2 }, quest.CompletedStatus.CompletedDungeons.Select(d => d.LevelNumber));
         }
 
         [Fact]

@@ -105,7 +105,7 @@ namespace XQuest1.Tests
         protected static HeroDetailsPanel[] HeroPanels() => UnityEngine.Object.FindObjectsOfType<HeroDetailsPanel>();
 
         /// <summary>Adventure → the quest → begin → the mode (0 normal, 1 hardcore).</summary>
-        protected void ToTeamSelection(int gameMode, string quest = "The Greymoss Cellars")
+        protected void ToTeamSelection(int gameMode, string quest = "The Lost Treasure of Greymoss")
         {
             Run(Open<MainMenuScene>("MainMenuScene").AdventureButtonClicked);
             Run(QuestListed(quest).ButtonPlayClicked);
@@ -130,7 +130,7 @@ namespace XQuest1.Tests
         }
 
         /// <summary>A new game of one hero up to the quest hub.</summary>
-        protected void NewGame(int gameMode, int hero, string quest = "The Greymoss Cellars")
+        protected void NewGame(int gameMode, int hero, string quest = "The Lost Treasure of Greymoss")
         {
             ToTeamSelection(gameMode, quest);
             Select(hero);

@@ -395,13 +395,15 @@ namespace Zenvodor.XQuest1.Engine.Achievements
         }
 
         /// <summary>
-        /// Does nothing at present; every unlock and progress report passes through here and any
-        /// error is only logged.
+        /// Reports to the social platform: an unlock as 100 %, a progress step as progress/total
+        /// in percent. Every unlock and progress report passes through here and any error is only
+        /// logged.
         /// </summary>
         private static void ReportAchievementProgress(string achievementCode)
         {
             try
             {
+                Social.ReportProgress(achievementCode, 100.0, (bool success) => { });
             }
             catch (Exception exc)
             {
@@ -413,6 +415,7 @@ namespace Zenvodor.XQuest1.Engine.Achievements
         {
             try
             {
+                Social.ReportProgress(achievementCode, progress * 100.0 / total, (bool success) => { });
             }
             catch (Exception exc)
             {

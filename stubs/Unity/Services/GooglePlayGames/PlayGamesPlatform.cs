@@ -59,6 +59,12 @@ namespace GooglePlayGames
             Social.LocalPlatform.ReportScore(score, board, callback);
         }
 
+        /// <summary>Reports achievement progress through the local platform.</summary>
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            Social.LocalPlatform.ReportProgress(achievementID, progress, callback);
+        }
+
         /// <summary>Creates a leaderboard of the local platform.</summary>
         public ILeaderboard CreateLeaderboard()
         {
@@ -71,7 +77,7 @@ namespace GooglePlayGames
             Social.LocalPlatform.LoadUsers(userIDs, callback);
         }
 
-        /// <summary>There is no Play Games UI here; logs the request.</summary>
+        /// <summary>There is no Play Games UI here; the local platform lists the achievements reported.</summary>
         public void ShowAchievementsUI()
         {
             Social.LocalPlatform.ShowAchievementsUI();

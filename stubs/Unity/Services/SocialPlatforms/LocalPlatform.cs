@@ -1,8 +1,9 @@
 // Stand-in for Unity's local social platform (UnityEngine.SocialPlatforms.Local) and its user, leaderboard and
 // score objects: the user of this machine signs in, and a board keeps the best score reported to it in this run
-// (the only user's, so it loads back as rank 1).
+// (the only user's, so it loads back as rank 1); the achievements keep the highest progress reported in this run.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace UnityEngine.SocialPlatforms
 {
@@ -11,6 +12,7 @@ namespace UnityEngine.SocialPlatforms
     {
         private readonly LocalUser user = new LocalUser();
         private readonly Dictionary<string, long> best = new Dictionary<string, long>();
+        private readonly SortedDictionary<string, double> progress = new SortedDictionary<string, double>();
 
         /// <summary>The user of this machine.</summary>
         public ILocalUser localUser
@@ -28,10 +30,25 @@ namespace UnityEngine.SocialPlatforms
                 {
                     best[board] = score;
                 }
+                ServicesLog.Write("Social", "ReportScore " + score + " to " + board);
             }
             else
             {
                 ServicesLog.Write("Social", "ReportScore refused: " + (user.authenticated ? "no leaderboard id" : "user not signed in"));
+            }
+            if (callback != null)
+            {
+                callback(ok);
+            }
+        }
+
+        /// <summary>Keeps the achievement's progress (in percent) if it is the highest; fails when nobody is signed in.</summary>
+        public void ReportProgress(string achievementID, double percent, Action<bool> callback)
+        {
+            bool ok = user.authenticated && !string.IsNullOrEmpty(achievementID);
+            if (ok && (!progress.TryGetValue(achievementID, out double kept) || percent > kept))
+            {
+                progress[achievementID] = percent;
             }
             if (callback != null)
             {
@@ -59,10 +76,14 @@ namespace UnityEngine.SocialPlatforms
             }
         }
 
-        /// <summary>There is no achievements UI here; logs the request.</summary>
+        /// <summary>Lists the achievements reported in this run, a line each with its progress.</summary>
         public void ShowAchievementsUI()
         {
-            ServicesLog.Write("Social", "ShowAchievementsUI: the local platform has no achievements UI");
+            ServicesLog.Write("Social", "achievements: " + progress.Count + " reported");
+            foreach (KeyValuePair<string, double> entry in progress)
+            {
+                ServicesLog.Write("Social", "  " + entry.Key + ": " + entry.Value.ToString("0.##", CultureInfo.InvariantCulture) + " %");
+            }
         }
 
         /// <summary>Loads the board's best score, if any, into it as the local user's rank 1.</summary>

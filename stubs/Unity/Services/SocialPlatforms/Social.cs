@@ -32,6 +32,12 @@ namespace UnityEngine
             Active.ReportScore(score, board, callback);
         }
 
+        /// <summary>Reports the local user's progress (in percent) on an achievement.</summary>
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            Active.ReportProgress(achievementID, progress, callback);
+        }
+
         /// <summary>Creates an unloaded leaderboard object to set up and load.</summary>
         public static ILeaderboard CreateLeaderboard()
         {

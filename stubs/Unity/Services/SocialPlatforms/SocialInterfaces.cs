@@ -13,6 +13,9 @@ namespace UnityEngine.SocialPlatforms
         /// <summary>Reports a score of the local user to a leaderboard.</summary>
         void ReportScore(long score, string board, Action<bool> callback);
 
+        /// <summary>Reports an achievement's progress in percent (100 unlocks it).</summary>
+        void ReportProgress(string achievementID, double progress, Action<bool> callback);
+
         /// <summary>Creates an unloaded leaderboard object.</summary>
         ILeaderboard CreateLeaderboard();
 
