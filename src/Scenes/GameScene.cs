@@ -1397,6 +1397,7 @@ public class GameScene : BaseUIScene, ISceneBuiltHandler
         bool isDropped = level.DropCardItem(hero.Row, hero.Col, item);
         if (isDropped)
         {
+            hero.Items.Remove(item);
             actionBarPanel.UpdateEnabledActions();
         }
         return isDropped;

@@ -68,11 +68,13 @@ namespace Zenvodor.XQuest1.Scenes
 
                 foreach (SaveSlotInfo slot in trueSlots)
                 {
-                    // The matching quest is looked up but not used, so every slot is listed
-                    // whether or not its quest exists.
+                    // A slot is listed only while its quest exists (a deleted download's saves are not).
                     QuestSystemQuest quest = quests.Where(x => x.FileName == slot.QuestFileName).FirstOrDefault();
 
-                    slots.Add(slot);
+                    if (quest != null)
+                    {
+                        slots.Add(slot);
+                    }
                 }
 
                 slotsPanel.SetSlots(slots);

@@ -216,6 +216,22 @@ namespace XQuest1.Tests
         }
 
         [Fact]
+        public void DroppedItemLiesOnTheSquareAndLeavesTheInventoryCount()
+        {
+            StartDungeon();
+            Barbarian.Items.Add(new GameCardItem(ItemCardTypes.AddLifePointsA, 0));
+            Tap(Sq(0, 0));
+            G.actionBarPanel.ButtonInventoryClicked();
+            Player.Run(0.2f);
+
+            G.inventoryPanel.detailsPanel.BtnDoubleLeftClicked();
+            Player.Run(0.2f);
+            Assert.Empty(Barbarian.Items);
+            Assert.Equal(ItemCardTypes.AddLifePointsA, ((GameCardItem)Sq(0, 0).Item.DroppedCards.Single()).ItemType);
+            Assert.Equal("0/4", G.actionBarPanel.txtInventoryCount.text);
+        }
+
+        [Fact]
         public void EnemiesTakeTheirTurnAndHandBack()
         {
             StartDungeon();

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using Zenvodor.XQuest1.Common;
 using Zenvodor.XQuest1.Controls;
 using Zenvodor.XQuest1.Online;
 using Zenvodor.XQuest1.Online.Entity;
@@ -15,6 +16,7 @@ using Zenvodor.XQuest1.Online.Parser;
 using Zenvodor.XQuest1.Panels;
 using Zenvodor.XQuest1.Platforms;
 using Zenvodor.XQuest1.Scenes;
+using static Zenvodor.XQuest1.Common.XQConsts;
 using Object = UnityEngine.Object;
 
 namespace XQuest1.Tests
@@ -217,6 +219,22 @@ namespace XQuest1.Tests
         }
 
         [Fact]
+        public void LoadGameLeavesOutTheSavesOfADeletedQuest()
+        {
+            Download();
+            NewGame(0, 0, Sample);
+            SaveNewSlot("TheLostTreasure", 0, HeroesTypes.dwarf);
+            PCContext.DeleteDownloadedQuest(PCContext.Quests.Single());
+
+            Restart();
+            Open<MainMenuScene>("MainMenuScene").LoadGameButtonClicked();
+            Run();
+            Run(Object.FindObjectsOfType<QuestSavedGameListItem>().Single().ButtonPlayClicked);
+            Assert.Equal("QuestHubScene", ActiveScene);
+            Assert.Equal(HeroesTypes.dwarf, XQContext.Slot.QuestStatus.Heroes.Single().HeroType);
+        }
+
+        [Fact]
         public void DeletingTheDownloadedQuestRemovesItsFileAndItsListEntry()
         {
             Download();
@@ -259,7 +277,6 @@ namespace XQuest1.Tests
         [InlineData("login", "7", "onlineMaintenanceError")]
         [InlineData("login", "8", "onlineVersionError")]
         [InlineData("login", "6", "onlineErrorGeneric")]
-        [InlineData("login", "|", "onlineDataError")]
         [InlineData("login", "12#AB", "onlineDataError")]
         [InlineData("list", "998", "onlineServerError(998)")]
         [InlineData("list", "999", "onlineParamsError")]

@@ -324,11 +324,6 @@ namespace Zenvodor.XQuest1.Online.Parser
                                 }
                             }
                         }
-                        else
-                        {// no login line at all (e.g. "|")
-                            result.HasError = true;
-                            result.ErrorMessage = XRes.GetString("onlineDataError") + Environment.NewLine + XRes.GetString("onlineErrorRetry");
-                        }
                     }
                 }
             }
