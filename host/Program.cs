@@ -14,6 +14,7 @@ using UnityEngine.UI;
 using Zenvodor.XQuest1;
 using Zenvodor.XQuest1.Common;
 using Zenvodor.XQuest1.Items;
+using Zenvodor.XQuest1.Panels;
 
 internal static class Program
 {
@@ -149,6 +150,13 @@ internal static class Program
                 shown = window.IsOpen;
                 if (shown) sb.Append("  [" + window.GetType().Name + "." + ComponentsNamed(window.GetType().Name).IndexOf(window) + "]\n");
             }
+            if (shown && go.GetComponents<HelpPanel>().Length > 0)
+            {
+                HelpPanel help = go.GetComponents<HelpPanel>()[0];
+                string page = string.Join(", ", typeof(HelpPanel).GetFields().Where(f => f.FieldType == typeof(GameObject))
+                    .Select(f => (GameObject)f.GetValue(help)).Where(p => p != null && p.activeSelf).Select(p => p.name));
+                sb.Append("  [HelpPanel: the help page " + page + " (a picture) is open; `call HelpPanel.ClosePanel` closes it]\n");
+            }
             if (shown)
             {
                 foreach (Text t in go.GetComponents<Text>())
@@ -196,7 +204,8 @@ internal static class Program
         }
         sb.Append("  legend: . floor  # wall  + door  1-9 heroes  h their creature  m monster  c chest  e exit  ^ trap  x block\n"
             + "          a armory  ! special  $ dropped item  ? searchable  d decoration  n npc  * highlighted floor\n"
-            + "          (a highlighted monster, item or door shows in upper case, a door as D)\n");
+            + "          (a highlighted monster, item or door shows in upper case, a door as D)\n"
+            + "          (highlighted: T trap to disarm, S searchable, I dropped item, @ hero)\n");
         for (int i = 0; i < heroes.Count; i++)
             if (heroes[i].IsHero) sb.Append("  " + (i + 1) + " " + heroes[i].Name + (heroes[i].Status == XQConsts.CharStatuses.Normal ? "" : " (" + heroes[i].Status + ")") + "\n");
     }
@@ -219,7 +228,10 @@ internal static class Program
             int h = heroes.IndexOf(who);
             ch = who.IsHero && h >= 0 && h < 9 ? (char)('1' + h) : who.IsHeroCreature ? 'h' : 'm';
         }
-        if (ch == '+' && lit) return 'D';
-        return lit && char.IsLetter(ch) ? char.ToUpperInvariant(ch) : ch;
+        if (!lit) return ch;
+        if (ch == '^') return s.HighlightStatus == LevelSquare.HighlightStatuses.Disarm ? 'T' : ch;
+        int mark = "+?$".IndexOf(ch);
+        if (mark >= 0) return "DSI"[mark];
+        return char.IsDigit(ch) ? '@' : char.ToUpperInvariant(ch);
     }
 }
