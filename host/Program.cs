@@ -150,13 +150,11 @@ internal static class Program
                 shown = window.IsOpen;
                 if (shown) sb.Append("  [" + window.GetType().Name + "." + ComponentsNamed(window.GetType().Name).IndexOf(window) + "]\n");
             }
-            if (shown && go.GetComponents<HelpPanel>().Length > 0)
-            {
-                HelpPanel help = go.GetComponents<HelpPanel>()[0];
-                string page = string.Join(", ", typeof(HelpPanel).GetFields().Where(f => f.FieldType == typeof(GameObject))
-                    .Select(f => (GameObject)f.GetValue(help)).Where(p => p != null && p.activeSelf).Select(p => p.name));
-                sb.Append("  [HelpPanel: the help page " + page + " (a picture) is open; `call HelpPanel.ClosePanel` closes it]\n");
-            }
+            // An open help page shows one of its pages (a panel that was never shown has them all on).
+            HelpPanel help = shown ? go.GetComponents<HelpPanel>().FirstOrDefault() : null;
+            List<string> pages = help == null ? new List<string>() : typeof(HelpPanel).GetFields().Where(f => f.FieldType == typeof(GameObject))
+                .Select(f => (GameObject)f.GetValue(help)).Where(p => p != null && p.activeSelf).Select(p => p.name).ToList();
+            if (pages.Count == 1) sb.Append("  [HelpPanel: the help page " + pages[0] + " (a picture) is open; `call HelpPanel.ClosePanel` closes it]\n");
             if (shown)
             {
                 foreach (Text t in go.GetComponents<Text>())
