@@ -1,6 +1,6 @@
 // Stand-in for the EasyTouch Unity store package (touch gestures): the static gesture events the game listens to and
-// the Gesture they carry. There is no touch screen: the host or a test sends gestures with the Raise* methods, which
-// call the listeners at once.
+// the Gesture they carry. There is no touch screen: the host or a test sends taps and double taps with
+// RaiseSimpleTap/RaiseDoubleTap, which call the listeners at once.
 using System;
 using UnityEngine;
 
@@ -32,24 +32,6 @@ public class EasyTouch : MonoBehaviour
     public static void RaiseDoubleTap(GameObject picked)
     {
         On_DoubleTap?.Invoke(new Gesture { pickedObject = picked, touchCount = 1 });
-    }
-
-    /// <summary>Sends a two-finger pinch changing the fingers' distance by deltaPinch pixels.</summary>
-    public static void RaisePinch(float deltaPinch)
-    {
-        On_Pinch?.Invoke(new Gesture { deltaPinch = deltaPinch, touchCount = 2 });
-    }
-
-    /// <summary>Sends a two-finger twist of twistAngle degrees.</summary>
-    public static void RaiseTwist(float twistAngle)
-    {
-        On_Twist?.Invoke(new Gesture { twistAngle = twistAngle, touchCount = 2 });
-    }
-
-    /// <summary>Sends a one-finger drag moving by deltaPosition pixels.</summary>
-    public static void RaiseDrag(Vector2 deltaPosition)
-    {
-        On_Drag?.Invoke(new Gesture { deltaPosition = deltaPosition, touchCount = 1 });
     }
 }
 

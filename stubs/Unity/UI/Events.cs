@@ -1,58 +1,10 @@
-// Stand-in for the Unity engine's UnityEngine.Events, as far as the UI stand-ins use it: UnityAction delegates and
-// UnityEvent, UnityEvent<T0>, UnityEvent<T0, T1> holding runtime listeners (AddListener/Invoke). Listeners are not serialized: an Instantiate
-// clone starts with none, as runtime listeners in Unity.
+// Stand-in for the Unity engine's UnityEngine.Events, as far as the UI stand-ins use it: the UnityAction<T0, T1>
+// delegate and UnityEvent<T0, T1> holding runtime listeners (AddListener/Invoke). Listeners are not serialized: an
+// Instantiate clone starts with none, as runtime listeners in Unity.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    /// <summary>A callback without arguments.</summary>
-    public delegate void UnityAction();
-
-    /// <summary>A callback with one argument.</summary>
-    public delegate void UnityAction<T0>(T0 arg0);
-
-    /// <summary>An event without arguments.</summary>
-    public class UnityEvent
-    {
-        private readonly List<UnityAction> m_Calls = new List<UnityAction>();
-
-        /// <summary>Adds a listener, called after those added before it.</summary>
-        public void AddListener(UnityAction call)
-        {
-            m_Calls.Add(call);
-        }
-
-        /// <summary>Calls every listener in the order they were added.</summary>
-        public void Invoke()
-        {
-            foreach (UnityAction call in m_Calls.ToArray())
-            {
-                call();
-            }
-        }
-    }
-
-    /// <summary>An event with one argument.</summary>
-    public class UnityEvent<T0>
-    {
-        private readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
-
-        /// <summary>Adds a listener, called after those added before it.</summary>
-        public void AddListener(UnityAction<T0> call)
-        {
-            m_Calls.Add(call);
-        }
-
-        /// <summary>Calls every listener in the order they were added.</summary>
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> call in m_Calls.ToArray())
-            {
-                call(arg0);
-            }
-        }
-    }
-
     /// <summary>A callback with two arguments.</summary>
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
