@@ -33,8 +33,6 @@ namespace XQuest1.Tests
             Run();
         }
 
-        private const string ShippedQuest = "TheLostTreasure";
-
         [Fact]
         public void MainMenuShowsLoadOnlyWithASlotAndAsksBeforeQuitting()
         {
@@ -178,11 +176,11 @@ namespace XQuest1.Tests
             Assert.Equal("QuestHubScene", ActiveScene);
             SaveSlotInfo info = XQContext.Slots.SavedSlotsInfos.Single();
             Assert.Equal(1, info.GameMode);
-            Assert.Equal(("The Lost Treasure of Greymoss", 1, 2), (info.QuestTitle, info.DungeonNumber, info.TotalDungeons));
+            Assert.Equal((ShippedQuestTitle, 1, 2), (info.QuestTitle, info.DungeonNumber, info.TotalDungeons));
             RestartAndInitialize();
             XQContext.LoadSavedSlot(XQContext.Slots.SavedSlotsInfos.Single());
             Assert.True(XQContext.IsHardcoreMode);
-            Assert.Equal("The Lost Treasure of Greymoss", XQContext.Slot.QuestStatus.Quest.QuestTitle);
+            Assert.Equal(ShippedQuestTitle, XQContext.Slot.QuestStatus.Quest.QuestTitle);
             Assert.Null(XQContext.Slot.LevelStatus);
             Assert.NotNull(XQContext.Slot.LevelInfo);
             var heroes = XQContext.Slot.QuestStatus.Heroes;
@@ -438,7 +436,7 @@ namespace XQuest1.Tests
             var list = Find<QuestListScene>();
             LeaderboardsHelper.ReportScore(4321, LeaderboardsHelper.GetLeaderboardId(QuestsHelper.GetEmbeddedQuestInfo(ShippedQuest)), ok => { });
 
-            Run(QuestListed("The Lost Treasure of Greymoss").ButtonLeaderboardClicked);
+            Run(QuestListed(ShippedQuestTitle).ButtonLeaderboardClicked);
 
             Assert.True(list.leaderboardWin.playerScorePanel.gameObject.activeSelf);
             Assert.Equal("4,321", list.leaderboardWin.playerScorePanel.txtScore.text);
@@ -460,7 +458,7 @@ namespace XQuest1.Tests
             XQContext.TmpQuestStats = new QuestStats { EnemiesKilled = 2, HeroesCount = 2, TotalTurns = 90 };
             var end = Open<QuestEndScene>("QuestEndScene");
 
-            Assert.Equal("The Lost Treasure of Greymoss", end.txtTitle.text);
+            Assert.Equal(ShippedQuestTitle, end.txtTitle.text);
             Assert.Equal("3,000", end.txtLeaderboardScore.text);
             Assert.Equal(3000, XQContext.LeaderboardsLocalScores.Scores.Single().ScoreValue);
             int shown = Advertisement.ShownCount;

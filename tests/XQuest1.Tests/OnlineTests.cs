@@ -223,7 +223,7 @@ namespace XQuest1.Tests
         {
             Download();
             NewGame(0, 0, Sample);
-            SaveNewSlot("TheLostTreasure", 0, HeroesTypes.dwarf);
+            SaveNewSlot(ShippedQuest, 0, HeroesTypes.dwarf);
             PCContext.DeleteDownloadedQuest(PCContext.Quests.Single());
 
             Restart();

@@ -11,8 +11,6 @@ namespace XQuest1.Tests
 {
     public class SavesTests : GameTest
     {
-        private const string ShippedQuest = "TheLostTreasure";
-
         private static void StartNewGame() => SaveNewSlot(ShippedQuest, 0, HeroesTypes.barbarian, HeroesTypes.dwarf);
 
         [Fact]
@@ -44,7 +42,7 @@ namespace XQuest1.Tests
         {
             XQContext.Initialize();
             QuestSystemQuest listed = Assert.Single(QuestsHelper.GetAllQuestsForList());
-            Assert.Equal((ShippedQuest, "The Lost Treasure of Greymoss", 2), (listed.FileName, listed.QuestTitle, listed.QuestLevelsCount));
+            Assert.Equal((ShippedQuest, ShippedQuestTitle, 2), (listed.FileName, listed.QuestTitle, listed.QuestLevelsCount));
             Assert.True(listed.HasLeaderboard && !listed.IsCompleted);
             StartNewGame();
             bool questEnded;

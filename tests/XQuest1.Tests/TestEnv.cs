@@ -23,6 +23,9 @@ namespace XQuest1.Tests
     /// </summary>
     public abstract class GameTest : IDisposable
     {
+        /// <summary>The quest that ships with the game: its folder (file name) and its title.</summary>
+        protected const string ShippedQuest = "TheLostTreasure", ShippedQuestTitle = "The Lost Treasure of Greymoss";
+
         protected readonly string DataPath;
 
         protected GameTest()
@@ -105,7 +108,7 @@ namespace XQuest1.Tests
         protected static HeroDetailsPanel[] HeroPanels() => UnityEngine.Object.FindObjectsOfType<HeroDetailsPanel>();
 
         /// <summary>Adventure → the quest → begin → the mode (0 normal, 1 hardcore).</summary>
-        protected void ToTeamSelection(int gameMode, string quest = "The Lost Treasure of Greymoss")
+        protected void ToTeamSelection(int gameMode, string quest = ShippedQuestTitle)
         {
             Run(Open<MainMenuScene>("MainMenuScene").AdventureButtonClicked);
             Run(QuestListed(quest).ButtonPlayClicked);
@@ -130,7 +133,7 @@ namespace XQuest1.Tests
         }
 
         /// <summary>A new game of one hero up to the quest hub.</summary>
-        protected void NewGame(int gameMode, int hero, string quest = "The Lost Treasure of Greymoss")
+        protected void NewGame(int gameMode, int hero, string quest = ShippedQuestTitle)
         {
             ToTeamSelection(gameMode, quest);
             Select(hero);
