@@ -6,8 +6,8 @@ namespace Zenvodor.XQuest1.Online
 	{
 		//************* PAGE URLS 
 
-		public const string SERVER_ADDRESS = "http://levels-ws.example/";
-		public const string TEST_ADDRESS = "http://levels-ws.example/checkinternet.php";
+		public const string SERVER_ADDRESS = "https://levels-ws.example/";
+		public const string TEST_ADDRESS = "https://levels-ws.example/checkinternet.php";
 
 		//pages
 		public const string PAGE_LOGIN = "gamelogin.php";

@@ -189,12 +189,10 @@ namespace Zenvodor.XQuest1.Online
 
         private static void SaveQuest(DownloadedQuest level, byte[] levelContents)
         {
-            // The per-quest file here holds the JSON-serialized entry itself, not the downloaded
-            // contents.
+            // The per-quest file holds the downloaded contents; the entry itself goes in the list.
             DeleteQuestFile(level);
 
-            var xml = ObjectHelper<DownloadedQuest>.JSonSerialize(level);
-            StorageEngine.WriteFile(QUEST_FOLDER, level.QuestFileName, xml);
+            StorageEngine.WriteFile(QUEST_FOLDER, level.QuestFileName, levelContents);
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using Zenvodor.XQuest1.Common;
+using Zenvodor.XQuest1.Domain.Cards;
 using Zenvodor.XQuest1.Domain.Quest;
 using Zenvodor.XQuest1.Engine;
 using Zenvodor.XQuest1.Engine.Autogen;
@@ -66,6 +67,25 @@ namespace XQuest1.Tests
             Assert.Equal(found == EquipCardTypes.unknown ? new EquipCardTypes[0] : new[] { found }, Dungeon.Equipments.Select(e => e.EquipmentType));
             Assert.Equal(0, Dungeon.PlayerGold);
             Assert.Empty(Paladin.Items);
+        }
+
+        /// <summary>A locked chest takes the hero's key and gives what a chest gives: equipment for this roll.</summary>
+        [Fact]
+        public void LockedChestTakesTheKeyAndGivesAFind()
+        {
+            StartDungeon();
+            LevelItem chest = Sq(0, 2).Item;
+            chest.RequiredKeyType = 1;
+            Paladin.Items.Add(new GameCardItem { KeyType = 1 });
+            Walk(Paladin, 1, 2);
+            Assert.Equal(HL.Key, Sq(0, 2).HighlightStatus);
+
+            XQGameContext.Rnd = new System.Random(1);
+            DoubleTap(Sq(0, 2));
+
+            Assert.True(chest.HasBeenSearched);
+            Assert.Empty(Paladin.Items);
+            Assert.Single(Dungeon.Equipments);
         }
 
         /// <summary>

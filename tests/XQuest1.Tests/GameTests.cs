@@ -85,14 +85,18 @@ namespace XQuest1.Tests
             Assert.True(farGoblin.IsInPlay && L.PlayingEnemies.Contains(farGoblin));
         }
 
-        [Fact]
-        public void HeroKillsTheGoblinNextToItAndPicksUpItsLoot()
+        /// <summary>A normal kill leaves equipment (seed 2) or calls a monster onto the board (seed 1).</summary>
+        [Theory]
+        [InlineData(2, false)]
+        [InlineData(1, true)]
+        public void HeroKillsTheGoblinNextToItAndPicksUpItsLootOrMeetsTheMonsterItCalls(int seed, bool isMonsterCalled)
         {
             StartDungeon();
             Enemy goblin = (Enemy)Sq(0, 1).Character;
             Tap(Sq(0, 0));
             Assert.Equal(HL.Attack, Sq(0, 1).HighlightStatus);
 
+            XQGameContext.Rnd = new System.Random(seed);
             DoubleTap(Sq(0, 1), 3f);
 
             Assert.Equal(CharStatuses.Dead, goblin.Status);
@@ -101,13 +105,20 @@ namespace XQuest1.Tests
             Assert.Equal(goblin.GoldPerKill, Dungeon.PlayerGold);
             Assert.Equal(1, Dungeon.Stats.EnemiesKilled);
             Assert.Equal(0, Barbarian.CurrentAttackOrSearchActions);
+            Assert.Equal(isMonsterCalled, L.PlayingEnemies.Count == 1);
+            if (isMonsterCalled)
+            {
+                Assert.Null(Sq(0, 1).Item);
+                return;
+            }
             GameCard loot = Sq(0, 1).Item.DroppedCards.Single();
+            Assert.IsType<GameCardEquipment>(loot);
 
             Tap(Sq(0, 1), 3f);
 
             Assert.True(At(Barbarian, 0, 1));
             Assert.Null(Sq(0, 1).Item);
-            Assert.Same(loot, Barbarian.Items.Single());
+            Assert.Same(loot, Dungeon.Equipments.Single());
         }
 
         [Fact]
@@ -142,7 +153,8 @@ namespace XQuest1.Tests
 
             Assert.True(trap.IsVisibleToHeroes);
             Assert.Equal(0, Barbarian.CurrentAttackOrSearchActions);
-            Assert.True(Dungeon.PlayerGold > 0);
+            Assert.Equal(0, Dungeon.PlayerGold);
+            Assert.IsType<GameCardItem>(Barbarian.Items.Single());
             Assert.False(L.IsSearchSecretsOrTreasuresAllowed(Paladin));
         }
 

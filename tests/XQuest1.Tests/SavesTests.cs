@@ -5,6 +5,7 @@ using Zenvodor.XQuest1.Common;
 using Zenvodor.XQuest1.Domain.QuestSystem;
 using Zenvodor.XQuest1.Domain.Status;
 using Zenvodor.XQuest1.Engine;
+using Zenvodor.XQuest1.Engine.Language;
 using static Zenvodor.XQuest1.Common.XQConsts;
 
 namespace XQuest1.Tests
@@ -93,6 +94,17 @@ namespace XQuest1.Tests
 
             Assert.Empty(XQContext.Slots.SavedSlotsInfos);
             Assert.False(File.Exists(file));
+        }
+
+        /// <summary>A language table saved with Windows line endings reads as one entry a line, with no stray return.</summary>
+        [Fact]
+        public void LanguageTableWithWindowsLineEndingsReadsEachEntryWhole()
+        {
+            File.WriteAllText(Path.Combine(System.AppContext.BaseDirectory, "Resources", "Lang", "crlftable.txt"), "first=One\r\nsecond=Two\r\n");
+            var table = new BaseResourceManager("crlftable");
+
+            Assert.Equal("One", table.GetString("first"));
+            Assert.StartsWith("Two", table.GetString("second"));
         }
     }
 }

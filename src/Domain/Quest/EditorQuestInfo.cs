@@ -166,9 +166,13 @@ namespace Zenvodor.XQuest1.Domain.Quest
         public override bool Equals(Object obj)
         {
             // Identity is QuestId alone; two infos with the same id but different texts or
-            // versions compare equal. GetHashCode is not overridden to match, so hashed
-            // collections will not treat equal infos as the same key.
+            // versions compare equal, and GetHashCode follows it.
             return (obj != null) && (obj is EditorQuestInfo) && (((EditorQuestInfo)obj).QuestId == this.QuestId);
+        }
+
+        public override int GetHashCode()
+        {
+            return QuestId == null ? 0 : QuestId.GetHashCode();
         }
 
         /// <summary>

@@ -1166,7 +1166,7 @@ namespace Zenvodor.XQuest1.Engine.Autogen
                     if ((this.MapItems[r][c].Item != null) && (this.MapItems[r][c].Item.Name.StartsWith("exit")))
                     {
                         PutWall(r, c - 1, true);
-                        PutWall(r, c + 1, true);
+                        PutWall(r - 1, c, false);
 
                         PutWall(r, c + 3, true);
                         PutWall(r + 2, c - 1, true);

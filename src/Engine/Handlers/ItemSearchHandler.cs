@@ -62,7 +62,7 @@ namespace Zenvodor.XQuest1.Engine.Handlers
                 consumableWeight = 3;
                 equipmentWeight = 2;
             }
-            else if (isChestNormal)
+            else if (isChestNormal || isChestLocked)
             {
                 monsterWeight = 2;
                 goldWeight = 1;
@@ -98,11 +98,11 @@ namespace Zenvodor.XQuest1.Engine.Handlers
             // below partition that range.
             var rand = (float)(XQGameContext.Rnd.NextDouble() * maxWeight);
 
-            // Equipment from armory
-            float steps = heroArmoryLuck;
-            // Bands are checked cumulatively in a fixed order: armory, equipment, consumable, then
-            // gold. For example, a searchable item has bands [0,2), [2,5), [5,6), and a roll of 6
-            // or more lands in none of them.
+            // Equipment, from the armory or found
+            float steps = heroArmoryLuck + equipmentWeight;
+            // Bands are checked cumulatively in a fixed order: armory and equipment, consumable,
+            // gold, then monster. For example, a searchable item has bands [0,2), [2,5), [5,6)
+            // and [6,9).
             if (rand < steps)
             {
                 hasFoundEquipment = true;
@@ -110,7 +110,7 @@ namespace Zenvodor.XQuest1.Engine.Handlers
             else
             {
                 // Consumable
-                steps += equipmentWeight;
+                steps += consumableWeight;
                 if (rand < steps)
                 {
                     hasFoundConsumable = true;
@@ -118,7 +118,7 @@ namespace Zenvodor.XQuest1.Engine.Handlers
                 else
                 {
                     // Gold
-                    steps += consumableWeight;
+                    steps += goldWeight;
                     if (rand < steps)
                     {
                         hasFoundGold = true;
@@ -126,7 +126,7 @@ namespace Zenvodor.XQuest1.Engine.Handlers
                     else
                     {
                         // Spawn Monster
-                        steps += goldWeight;
+                        steps += monsterWeight;
                         if (rand < steps)
                         {
                             hasFoundMonster = true;
@@ -239,8 +239,8 @@ namespace Zenvodor.XQuest1.Engine.Handlers
             // Counted for every search, including empty ones.
             AchievementContext.ItemSearched();
             
-            // Only the default EmptyChest result counts as an empty find.
-            if (result.FoundCardType == XQConsts.ItemCardTypes.EmptyChest)
+            // Only the default EmptyChest result with no equipment counts as an empty find.
+            if (result.FoundCardType == XQConsts.ItemCardTypes.EmptyChest && !result.IsEquipmentFound)
             {
                 AchievementContext.EmptyItemFound();
             }

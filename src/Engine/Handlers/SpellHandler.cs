@@ -45,17 +45,17 @@ namespace Zenvodor.XQuest1.Engine.Handlers
                     diceResult = new SpellHandlerDiceResult();
                     diceResult.SpellDices = DiceHelper.GetSpellRollingResult(spell.Effect.DirectDamageDices, XQConsts.DiceTypes.Attack, out diceResult.DiceResult);
                 }
-                else if (spell.Effect.IncreaseLifePointsDices > 0)
-                {
-                    diceResult = new SpellHandlerDiceResult();
-                    diceResult.SpellDices = DiceHelper.GetSpellRollingResult(spell.Effect.IncreaseLifePointsDices, XQConsts.DiceTypes.Attack, out diceResult.DiceResult);
-                }
                 else if (spell.Effect.DirectDamageDicesDefense > 0)
                 {
                     diceResult = new SpellHandlerDiceResult();
                     // Defense dice are used against heroes and attack dice otherwise, the same as
                     // in the fallback roll below.
                     diceResult.SpellDices = DiceHelper.GetSpellRollingResult(spell.Effect.DirectDamageDicesDefense, target.IsHero ? XQConsts.DiceTypes.Defense : XQConsts.DiceTypes.Attack, out diceResult.DiceResult);
+                }
+                else if (spell.Effect.IncreaseLifePointsDices > 0)
+                {
+                    diceResult = new SpellHandlerDiceResult();
+                    diceResult.SpellDices = DiceHelper.GetSpellRollingResult(spell.Effect.IncreaseLifePointsDices, XQConsts.DiceTypes.Attack, out diceResult.DiceResult);
                 }
             }
 

@@ -78,7 +78,7 @@ namespace Zenvodor.XQuest1.Engine.Language
 
                     if (!string.IsNullOrEmpty(strXmlResStrings))
                     {
-                        string[] result =  strXmlResStrings.Split(new string[] { Environment.NewLine }, StringSplitOptions.None) ;
+                        string[] result =  strXmlResStrings.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None) ;
 
                         string currentKey = string.Empty;
                         string currentValue = string.Empty;
