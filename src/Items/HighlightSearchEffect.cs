@@ -31,6 +31,7 @@ namespace Zenvodor.XQuest1.Items
 				if (alpha <= 0)
 				{
 					alpha = 0;
+					Destroy(mr);
 					Destroy(gameObject);
 				}
 			}

@@ -3310,6 +3310,7 @@ namespace Zenvodor.XQuest1.Items
             List<int[]> squareHits = null;
             if (XQGameContext.HasClonedTiles)
             {
+                squareHits = GetCharVisibleSquares(hero);
             }
             else
             {

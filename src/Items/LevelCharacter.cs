@@ -798,10 +798,6 @@ namespace Zenvodor.XQuest1.Items
                         {
                             IncreaseCurrentAttackActions(1);
                         }
-                        if (spell.Effect.IncreaseAttackActions > 0)
-                        {
-                            IncreaseCurrentAttackActions(spell.Effect.IncreaseAttackActions);
-                        }
                     }
                     // Example: LengthTurns 2 with removal at end of turn survives one end of turn
                     // and is removed at the next.

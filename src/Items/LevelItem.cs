@@ -288,7 +288,7 @@ namespace Zenvodor.XQuest1.Items
 
         private void UpdateExitDisabled()
         {
-            if(Visual != null)
+            if(GetVisual() != null)
             {
                 LevelItemExit exitItem = GetVisual().GetComponent<LevelItemExit>();
                 if(exitItem != null)

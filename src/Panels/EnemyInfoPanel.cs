@@ -138,9 +138,8 @@ namespace Zenvodor.XQuest1.Panels
                                     GameCardSpell item = CurrentChar.SpellEffects[i];
                                     // Passes the index within SpellEffects, not the slot index, so
                                     // a click can identify the card inside its own list. An icon
-                                    // missing from the database ends the refresh in the catch
-                                    // block.
-                                    this.effectsIcons[c].SetEffect(this.spellsDb.GetByImageName(item.GetImageFileNameNoPath()).Icon, true, item, i);
+                                    // missing from the database leaves the slot without a sprite.
+                                    this.effectsIcons[c].SetEffect(this.spellsDb.GetByImageName(item.GetImageFileNameNoPath())?.Icon, true, item, i);
                                 }
                                 else
                                     break;
@@ -158,7 +157,7 @@ namespace Zenvodor.XQuest1.Panels
                                     GameCardItem item = CurrentChar.ItemEffects[i];
                                     // Here too the index is within ItemEffects, and the false flag
                                     // marks the effect as an item rather than a spell.
-                                    this.effectsIcons[c].SetEffect(this.itemsDb.GetByImageName(item.GetImageFileNameNoPath()).Icon, false, item, i);
+                                    this.effectsIcons[c].SetEffect(this.itemsDb.GetByImageName(item.GetImageFileNameNoPath())?.Icon, false, item, i);
                                 }
                                 else
                                     break;

@@ -65,10 +65,7 @@ namespace Zenvodor.XQuest1.Panels
             this.InitGUI();
         }
 
-        /// <summary>
-        /// Unity calls no lifecycle method named Destroy, so nothing shown here clears Instance.
-        /// </summary>
-        private void Destroy()
+        private void OnDestroy()
         {
             GameActionBarPanel.Instance = null;
         }

@@ -283,12 +283,7 @@ namespace Zenvodor.XQuest1.Panels
             if (mode == CharIconPanelModes.TeamSelection || mode == CharIconPanelModes.HeroesManagement)
             {
                 SetActive(iconDisabled, _isDisabled);
-                // The overlay text is shown when disabling but never hidden again when
-                // re-enabling.
-                if (_isDisabled)
-                {
-                    SetActive(txtDisabled, true);
-                }
+                SetActive(txtDisabled, _isDisabled);
             }
             else
             {
@@ -346,9 +341,8 @@ namespace Zenvodor.XQuest1.Panels
 
                 if (iconHighlight != null)
                 {
-                    // Highlight is cleared on every rebind while _isSelected keeps its value, so
-                    // they can disagree until IsSelected changes.
-                    iconHighlight.gameObject.SetActive(false);
+                    // Highlight follows _isSelected on every rebind.
+                    iconHighlight.gameObject.SetActive(_isSelected);
                 }
             }
             catch (Exception ex)
@@ -389,7 +383,7 @@ namespace Zenvodor.XQuest1.Panels
                                     var key = spell.GetImageFileNameNoPath();
                                     // The index i passed is the effect's position in its own list,
                                     // not the slot index.
-                                    effectsIcons[iconIndex].SetEffect(spellsDb.GetByImageName(key).Icon, true, spell, i);
+                                    effectsIcons[iconIndex].SetEffect(spellsDb.GetByImageName(key)?.Icon, true, spell, i);
                                 }
                                 else
                                 {
@@ -407,7 +401,7 @@ namespace Zenvodor.XQuest1.Panels
                             if (spell != null && CurrentChar.GetCurrentHealthPct() <= 30f)
                             {
                                 var key = spell.GetImageFileNameNoPath();
-                                effectsIcons[iconIndex].SetEffect(spellsDb.GetByImageName(key).Icon, true, spell, 0);
+                                effectsIcons[iconIndex].SetEffect(spellsDb.GetByImageName(key)?.Icon, true, spell, 0);
                                 iconIndex++;
                             }
                         }
@@ -421,7 +415,7 @@ namespace Zenvodor.XQuest1.Panels
                                 {
                                     var item = CurrentChar.ItemEffects[i];
                                     var key = item.GetImageFileNameNoPath();
-                                    effectsIcons[iconIndex].SetEffect(itemsDb.GetByImageName(key).Icon, false, item, i);
+                                    effectsIcons[iconIndex].SetEffect(itemsDb.GetByImageName(key)?.Icon, false, item, i);
                                 }
                                 else
                                 {

@@ -184,6 +184,17 @@ namespace Zenvodor.XQuest1.Panels
                         SetActive(txtGoldCost,            false);
                         SetActive(imgGoldIcon,            false);
 
+                        // The equipment parts of an item shown before are hidden.
+                        SetActive(panelDicesDefAbs,      false);
+                        SetActive(panelDicesAtkAbs,      false);
+                        SetActive(panelDicesDefInc,      false);
+                        SetActive(panelDicesAtkInc,      false);
+                        SetActive(iconDiceDef,           false);
+                        SetActive(iconDiceAtk,           false);
+                        SetActive(txtEquipAllowedHeroes, false);
+                        SetActive(txtEquipEffectsNormal, false);
+                        SetActive(txtEquipEquippedBy,    false);
+
                         GameCardDbItem iconData =
                             itemsIconsDb.GetByImageName(
                                 item.GetImageFileNameNoPath());

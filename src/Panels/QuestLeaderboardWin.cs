@@ -97,9 +97,11 @@ namespace Zenvodor.XQuest1.Panels
                     this.leaderboard.userScope = UserScope.GlobalUsers;
                     this.leaderboard.timeScope = TimeScope.AllTime;
 
-                    this.LoadLocalSocialScore();
-
                     this.leaderboard.LoadScores(result => this.LeaderboardScoresLoaded(result));
+                }
+                else
+                {
+                    this.EnableUI(false, true, false);
                 }
             }
             catch (Exception ex)
@@ -197,6 +199,9 @@ namespace Zenvodor.XQuest1.Panels
 
                 if (result)
                 {
+                    // The local user's score is known once the scores are loaded.
+                    this.LoadLocalSocialScore();
+
                     if (this.leaderboard.scores != null && this.leaderboard.scores.Length > 0)
                     {
                         var itemsCount = Math.Min(MAX_SCORES, this.leaderboard.scores.Length);

@@ -150,9 +150,7 @@ namespace Zenvodor.XQuest1.Panels
 
             try
             {
-                // quest is dereferenced here before the null check below; a null quest throws and
-                // is caught, leaving the row unfilled.
-                this.btnLeaderboard.gameObject.SetActive(quest.HasLeaderboard);
+                this.btnLeaderboard.gameObject.SetActive(quest != null && quest.HasLeaderboard);
 
                 if (quest != null)
                 {
@@ -171,8 +169,8 @@ namespace Zenvodor.XQuest1.Panels
                         }
                         else
                         {
-                            // Author text shows only for downloaded quests not marked
-                            // IsZenvodorQuest; the logo is hidden on every path here.
+                            // Author text shows for downloaded quests not marked IsZenvodorQuest,
+                            // the logo for those marked.
                             if (quest.DownloadedQuest != null && !quest.DownloadedQuest.IsZenvodorQuest)
                             {
                                 this.txtAuthor.gameObject.SetActive(true);
@@ -183,7 +181,7 @@ namespace Zenvodor.XQuest1.Panels
                             else
                             {
                                 this.txtAuthor.gameObject.SetActive(false);
-                                this.imgZenvodorLogo.gameObject.SetActive(false);
+                                this.imgZenvodorLogo.gameObject.SetActive(quest.DownloadedQuest != null);
                             }
                         }
 

@@ -138,7 +138,8 @@ namespace Zenvodor.XQuest1.Panels
         {
             base.Show(instant);
             // Auto-closing panels hide themselves after SHOW_TIME_SEC seconds, unless they were
-            // already hidden.
+            // already hidden; the timer of an earlier showing stops.
+            base.StopAllCoroutines();
             if (this.IsAutoClosed)
             {
                 base.StartCoroutine(this.AutoClose());

@@ -68,20 +68,16 @@ namespace Zenvodor.XQuest1.Panels
                 {
                     this.categoriesIcons[i].IsSelected = false;
                 }
-                // Without an exclusion list the panels keep whatever visibility they had from the
-                // previous showing.
-                if (this.excludeCategories != null)
+                // Without an exclusion list every panel shows, whatever the previous showing hid.
+                for (int j = 0; j < this.categoriesPanels.Length; j++)
                 {
-                    for (int j = 0; j < this.categoriesPanels.Length; j++)
+                    if (this.excludeCategories != null && this.excludeCategories.Contains(this.categories[j]))
                     {
-                        if (this.excludeCategories.Contains(this.categories[j]))
-                        {
-                            this.categoriesPanels[j].gameObject.SetActive(false);
-                        }
-                        else
-                        {
-                            this.categoriesPanels[j].gameObject.SetActive(true);
-                        }
+                        this.categoriesPanels[j].gameObject.SetActive(false);
+                    }
+                    else
+                    {
+                        this.categoriesPanels[j].gameObject.SetActive(true);
                     }
                 }
             }

@@ -6,6 +6,8 @@ using Zenvodor.XQuest1.Common;
 using Zenvodor.XQuest1.Domain.Cards;
 using Zenvodor.XQuest1.Domain.Status;
 using Zenvodor.XQuest1.Items;
+using Zenvodor.XQuest1.Items.Dice;
+using Zenvodor.XQuest1.Panels;
 using Zenvodor.XQuest1.Scenes;
 using static Zenvodor.XQuest1.Common.XQConsts;
 using HL = Zenvodor.XQuest1.LevelSquare.HighlightStatuses;
@@ -119,6 +121,14 @@ namespace XQuest1.Tests
             Assert.True(At(Barbarian, 0, 1));
             Assert.Null(Sq(0, 1).Item);
             Assert.Same(loot, Dungeon.Equipments.Single());
+            ItemDetailsPanel card = G.itemDetailsPanel; // the axe's card, then the paladin finds a consumable
+            Assert.True(card.txtEquipAllowedHeroes.gameObject.activeSelf);
+            Tap(Sq(1, 0));
+            XQGameContext.Rnd = new System.Random(1);
+            G.actionBarPanel.ButtonSearchClicked();
+            Player.Run(0.5f);
+            Assert.IsType<GameCardItem>(card.Item);
+            Assert.False(card.txtEquipAllowedHeroes.gameObject.activeSelf);
         }
 
         [Fact]
@@ -182,6 +192,9 @@ namespace XQuest1.Tests
             Assert.Equal(isTrapGone && damage == 0, Dungeon.PlayerGold > gold);
             Assert.Equal(5 - damage, Paladin.CurrentHealthPoints);
             Assert.Equal(0, Paladin.CurrentAttackOrSearchActions);
+            DicePanel dice = G.dicePanel; // the disarm dice alone: no attack or defence result, icon or die
+            Assert.False(dice.TxtAttack.gameObject.activeSelf || dice.TxtDefense.gameObject.activeSelf || dice.DefenseIcon.gameObject.activeSelf);
+            Assert.DoesNotContain(dice.Row2Dices, d => d.gameObject.activeSelf);
         }
 
         /// <summary>A hero killed by the trap leaves play and the other hero is selected in its place.</summary>

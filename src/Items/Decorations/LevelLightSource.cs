@@ -31,6 +31,7 @@ namespace Zenvodor.XQuest1.Items.Decorations
                 if (immediate)
                 {
                     transform.gameObject.SetActive(isOn);
+                    LightObject.intensity = this.originalIntensity;
                     fadingFactor = 0;
                 }
                 else

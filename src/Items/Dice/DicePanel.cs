@@ -55,8 +55,12 @@ namespace Zenvodor.XQuest1.Items.Dice
         {
             StopAllCoroutines();
 
+            this.AttackIcon.gameObject.SetActive(false);
+            this.DefenseIcon.gameObject.SetActive(false);
             this.TxtAttack.gameObject.SetActive(false);
+            this.TxtDefense.gameObject.SetActive(false);
             this.TxtAttack.text = handler.DiceResult.ToString(); // hidden at first
+            InitDiceRow(null, Row2Dices);
 
             // Spell dice fill the row from the middle outward. Five slots need Row1Dices to hold
             // at least five dice.
@@ -72,6 +76,12 @@ namespace Zenvodor.XQuest1.Items.Dice
         public void SpinDisarmDice(TrapHandler handler)
         {
             StopAllCoroutines();
+
+            this.AttackIcon.gameObject.SetActive(false);
+            this.DefenseIcon.gameObject.SetActive(false);
+            this.TxtAttack.gameObject.SetActive(false);
+            this.TxtDefense.gameObject.SetActive(false);
+            InitDiceRow(null, Row2Dices);
 
             // Disarm dice use the same centre-out order, and no result text is ever revealed.
             int[] visualPositions = { 2, 1, 3, 0 };

@@ -32,7 +32,7 @@ namespace Zenvodor.XQuest1.Items.Particles
 			if (IsArrow)
 			{
 				this.speed *= 1.2f;
-				Vector3 direction = positionFrom - positionTo;
+				Vector3 direction = positionTo - positionFrom;
 				transform.rotation = Quaternion.LookRotation(direction);
 			}
 		}
