@@ -168,6 +168,32 @@ namespace XQuest1.Tests
             Assert.False(L.IsSearchSecretsOrTreasuresAllowed(Paladin));
         }
 
+        /// <summary>A strike with the target's defence dice after an attack shows its own dice and result alone.</summary>
+        [Fact]
+        public void AssassinsStrikeAfterAnAttackShowsItsOwnDiceAlone()
+        {
+            StartDungeon(0, 1, HeroesTypes.barbarian, HeroesTypes.assassin);
+            Enemy goblin = (Enemy)Sq(0, 1).Character;
+            goblin.CurrentHealthPoints = 20;
+            Tap(Sq(0, 0));
+            DoubleTap(Sq(0, 1), 3f);
+            LevelCharacter assassin = L.Heroes[1];
+            Walk(assassin, 1, 1);
+
+            G.actionBarPanel.SpellButtonClicked(0);
+            Player.Run(0.2f);
+            G.spellDetailsPanel.BtnCastClicked();
+            Player.Run(0.2f);
+            Assert.Equal(HL.Spell, Sq(0, 1).HighlightStatus);
+            Tap(Sq(0, 1), 2f);
+
+            DicePanel dice = G.dicePanel;
+            Assert.Equal(0, assassin.CurrentAttackOrSearchActions);
+            Assert.True(dice.TxtAttack.gameObject.activeSelf);
+            Assert.False(dice.TxtDefense.gameObject.activeSelf || dice.AttackIcon.gameObject.activeSelf || dice.DefenseIcon.gameObject.activeSelf);
+            Assert.DoesNotContain(dice.Row2Dices, d => d.gameObject.activeSelf);
+        }
+
         /// <summary>The best disarm die: 2 removes the trap for gold, 1 leaves it armed, 0 sets it off on the hero.</summary>
         [Theory]
         [InlineData(2, true, 0)]
