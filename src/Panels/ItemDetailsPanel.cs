@@ -185,12 +185,7 @@ namespace Zenvodor.XQuest1.Panels
                         SetActive(imgGoldIcon,            false);
 
                         // The equipment parts of an item shown before are hidden.
-                        SetActive(panelDicesDefAbs,      false);
-                        SetActive(panelDicesAtkAbs,      false);
-                        SetActive(panelDicesDefInc,      false);
-                        SetActive(panelDicesAtkInc,      false);
-                        SetActive(iconDiceDef,           false);
-                        SetActive(iconDiceAtk,           false);
+                        HideEquipmentDice();
                         SetActive(txtEquipAllowedHeroes, false);
                         SetActive(txtEquipEffectsNormal, false);
                         SetActive(txtEquipEquippedBy,    false);
@@ -322,13 +317,7 @@ namespace Zenvodor.XQuest1.Panels
 
                             // All dice panels are hidden first so the previous item's dice never
                             // remain.
-                            SetActive(panelDicesDefAbs, false);
-                            SetActive(panelDicesAtkAbs, false);
-                            SetActive(panelDicesDefInc, false);
-                            SetActive(panelDicesAtkInc, false);
-
-                            SetActive(iconDiceDef, false);
-                            SetActive(iconDiceAtk, false);
+                            HideEquipmentDice();
 
                             if (nDiceImage > 0)
                             {
@@ -595,6 +584,20 @@ namespace Zenvodor.XQuest1.Panels
                     ButtonDoubleRightClicked(Item, ItemIdx);
                 }
             }
+        }
+
+        /// <summary>
+        /// Hides the equipment's dice panels and dice icons.
+        /// </summary>
+        private void HideEquipmentDice()
+        {
+            SetActive(panelDicesDefAbs, false);
+            SetActive(panelDicesAtkAbs, false);
+            SetActive(panelDicesDefInc, false);
+            SetActive(panelDicesAtkInc, false);
+
+            SetActive(iconDiceDef, false);
+            SetActive(iconDiceAtk, false);
         }
 
         public void BtnSingleClicked()

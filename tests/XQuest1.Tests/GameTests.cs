@@ -59,6 +59,17 @@ namespace XQuest1.Tests
             Player.Run(seconds);
         }
 
+        /// <summary>The selected hero's first spell: its card, Cast, then a tap on the target the spell lights.</summary>
+        protected static void CastFirstSpell(LevelSquare target)
+        {
+            G.actionBarPanel.SpellButtonClicked(0);
+            Player.Run(0.2f);
+            G.spellDetailsPanel.BtnCastClicked();
+            Player.Run(0.2f);
+            Assert.Equal(HL.Spell, target.HighlightStatus);
+            Tap(target, 2f);
+        }
+
         /// <summary>Selects the hero, then taps the square it walks to.</summary>
         protected static void Walk(LevelCharacter hero, int row, int col)
         {
@@ -139,12 +150,7 @@ namespace XQuest1.Tests
             Tap(Sq(1, 0));
             Assert.Equal(SpellCardTypes.Paladin1, Paladin.GetCastableSpells(false)[0].SpellType);
 
-            G.actionBarPanel.SpellButtonClicked(0);
-            Player.Run(0.2f);
-            G.spellDetailsPanel.BtnCastClicked();
-            Player.Run(0.2f);
-            Assert.Equal(HL.Spell, Sq(0, 0).HighlightStatus);
-            Tap(Sq(0, 0), 2f);
+            CastFirstSpell(Sq(0, 0));
 
             Assert.Equal(7, Barbarian.CurrentHealthPoints);
             Assert.Equal(0, Paladin.CurrentAttackOrSearchActions);
@@ -180,12 +186,7 @@ namespace XQuest1.Tests
             LevelCharacter assassin = L.Heroes[1];
             Walk(assassin, 1, 1);
 
-            G.actionBarPanel.SpellButtonClicked(0);
-            Player.Run(0.2f);
-            G.spellDetailsPanel.BtnCastClicked();
-            Player.Run(0.2f);
-            Assert.Equal(HL.Spell, Sq(0, 1).HighlightStatus);
-            Tap(Sq(0, 1), 2f);
+            CastFirstSpell(Sq(0, 1));
 
             DicePanel dice = G.dicePanel;
             Assert.Equal(0, assassin.CurrentAttackOrSearchActions);

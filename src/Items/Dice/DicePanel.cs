@@ -55,12 +55,9 @@ namespace Zenvodor.XQuest1.Items.Dice
         {
             StopAllCoroutines();
 
-            this.AttackIcon.gameObject.SetActive(false);
-            this.DefenseIcon.gameObject.SetActive(false);
+            HideAttackParts();
             this.TxtAttack.gameObject.SetActive(false);
-            this.TxtDefense.gameObject.SetActive(false);
             this.TxtAttack.text = handler.DiceResult.ToString(); // hidden at first
-            InitDiceRow(null, Row2Dices);
 
             // Spell dice fill the row from the middle outward. Five slots need Row1Dices to hold
             // at least five dice.
@@ -77,11 +74,8 @@ namespace Zenvodor.XQuest1.Items.Dice
         {
             StopAllCoroutines();
 
-            this.AttackIcon.gameObject.SetActive(false);
-            this.DefenseIcon.gameObject.SetActive(false);
+            HideAttackParts();
             this.TxtAttack.gameObject.SetActive(false);
-            this.TxtDefense.gameObject.SetActive(false);
-            InitDiceRow(null, Row2Dices);
 
             // Disarm dice use the same centre-out order, and no result text is ever revealed.
             int[] visualPositions = { 2, 1, 3, 0 };
@@ -90,6 +84,18 @@ namespace Zenvodor.XQuest1.Items.Dice
             this.gameObject.SetActive(true);
 
             StartCoroutine(AutoClose());
+        }
+
+        /// <summary>
+        /// Hides what only an attack roll shows: the attack and defence icons, the defence result
+        /// and the second dice row.
+        /// </summary>
+        private void HideAttackParts()
+        {
+            this.AttackIcon.gameObject.SetActive(false);
+            this.DefenseIcon.gameObject.SetActive(false);
+            this.TxtDefense.gameObject.SetActive(false);
+            InitDiceRow(null, Row2Dices);
         }
 
         /// <summary>
